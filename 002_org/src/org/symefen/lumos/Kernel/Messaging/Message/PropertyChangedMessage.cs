@@ -1,0 +1,35 @@
+using System;
+
+// ReSharper disable once CheckNamespace
+namespace org.symefen.lumos.Kernel.Messaging.Message {
+    [Serializable]
+    public class PropertyChangedMessage : AbstractMessage {
+        /// <summary>
+        ///     fully qualified (owner) name
+        /// </summary>
+        public readonly string FQN;
+
+        private readonly string name;
+
+        /// <summary>
+        ///     the new value
+        /// </summary>
+        public readonly object NewValue;
+
+        public PropertyChangedMessage(string fqn, string name, object newValue) {
+            // MessageID is set to the owner name alone, without the property, so it can repeat
+            // across properties of one owner; UniqueID adds the property name.
+            FQN = MessageID = fqn;
+            this.name = name;
+            NewValue = newValue;
+        }
+
+        public virtual string Name => name;
+
+        /// <summary>
+        /// Recomputed on each read from the virtual Name, so an override of Name changes the
+        /// identifier.
+        /// </summary>
+        public override string UniqueID => FQN + "#" + Name;
+    }
+}
