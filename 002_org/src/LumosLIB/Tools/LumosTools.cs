@@ -25,24 +25,17 @@ using System.Xml.Serialization;
 using ID3TagLib;
 using Jace;
 
-using LumosLIB.AnonymousTags;
-using LumosLIB.GUI.UICustomization;
 using LumosLIB.Kernel;
 using LumosLIB.Kernel.Log;
 
-using org.symefen.lumos.Devices.Device;
 using org.symefen.lumos.Kernel.PropertyType;
 using org.symefen.lumos.Kernel.Resource;
 using LumosPBO = org.symefen.lumos.Kernel;
-using org.symefen.lumos.Presets;
-using LumosPar = org.symefen.lumos.Kernel.Parameter;
 using LumosProp = org.symefen.lumos.Kernel.PropertyType;
 
-using Microsoft.Xna.Framework;
 
 using Microsoft.Win32;
 
-using Trinet.Core.IO.Ntfs;
 
 namespace LumosLIB.Tools
 {
@@ -628,7 +621,7 @@ namespace LumosLIB.Tools
 			return new UTF8Encoding().GetString(value);
 		}
 
-		public static bool TryString2Int(string value, out int i)
+		public static bool TryString2Int(this string value, out int i)
 		{
 			i = default(int);
 			if (string.IsNullOrEmpty(value)) return false;
@@ -662,7 +655,7 @@ namespace LumosLIB.Tools
 			}
 		}
 
-		public static int? TryConvertToInt32(object value)
+		public static int? TryConvertToInt32(this object value)
 		{
 			int i;
 			if (TryConvertToInt32(value, out i)) return i;
@@ -762,7 +755,7 @@ namespace LumosLIB.Tools
 			return null;
 		}
 
-		public static bool TryString2Double(string value, out double d, IFormatProvider provider = null)
+		public static bool TryString2Double(this string value, out double d, IFormatProvider provider = null)
 		{
 			d = default(double);
 			if (string.IsNullOrEmpty(value)) return false;
@@ -777,7 +770,7 @@ namespace LumosLIB.Tools
 			return null;
 		}
 
-		public static bool TryConvertToDouble(object value, out double d, IFormatProvider provider = null)
+		public static bool TryConvertToDouble(this object value, out double d, IFormatProvider provider = null)
 		{
 			d = default(double);
 			if (value == null) return false;
@@ -854,7 +847,7 @@ namespace LumosLIB.Tools
 			return null;
 		}
 
-		public static bool TryString2Bool(string value, out bool b)
+		public static bool TryString2Bool(this string value, out bool b)
 		{
 			b = false;
 			if (string.IsNullOrEmpty(value)) return false;
@@ -1680,11 +1673,6 @@ namespace LumosLIB.Tools
 
 		#region HashSets
 
-		public static HashSet<T> ToHashSet<T>(this IEnumerable<T> source)
-		{
-			return new HashSet<T>(source);
-		}
-
 		public static int AddRange<T>(this HashSet<T> set, IEnumerable<T> source)
 		{
 			if (source == null) throw new ArgumentNullException("source");
@@ -2215,7 +2203,7 @@ namespace LumosLIB.Tools
 			return result;
 		}
 
-		public static int CalculateHash(object o1, params object[] os)
+		public static int CalculateHash(this object o1, params object[] os)
 		{
 			// Only the first object is required to be non-null; the rest go through CalculateHash,
 			// where nulls count as 1.
@@ -2303,6 +2291,28 @@ namespace LumosLIB.Tools
 				// Each error goes to this class's log and also to the given logger.
 				Log(c, logger);
 			}
+		}
+
+		public static void Log(this IOError error, ILumosLog logger)
+		{
+			if (error == null || logger == null) return;
+			switch (error.Error)
+			{
+				case EErrorType.INFORMATION:
+					logger.Info(error.Message + " in " + error.Source, error.Exception);
+					break;
+				case EErrorType.WARNING:
+					logger.Warn(error.Message + " in " + error.Source, error.Exception);
+					break;
+				case EErrorType.ERROR:
+					logger.Error(error.Message + " in " + error.Source, error.Exception);
+					break;
+				default:
+					logger.Debug(error.Message + " in " + error.Source, error.Exception);
+					break;
+			}
+			foreach (var child in error)
+				Log(child, logger);
 		}
 
 		public static T WithName<T>(this IParameterable<T> target, string name, bool ignoreCase = false) where T : ParameterBase

@@ -47,9 +47,8 @@ namespace LumosLIB.Kernel.Log
 
         public override bool Info(string message, params object[] paras)
         {
-            // Enabled is the wrapped log's own switch, not DecreaseEnabled, so lowering depends on
-            // that log being on. Info can only drop to DEBUG.
-            if (DecreaseInfo && Enabled && DecreaseTarget == ELogLevel.DEBUG)
+            // Lowering happens only while DecreaseEnabled is on. Info can only drop to DEBUG.
+            if (DecreaseInfo && DecreaseEnabled && DecreaseTarget == ELogLevel.DEBUG)
             {
                 return base.Debug(message, paras);
             }
@@ -58,7 +57,7 @@ namespace LumosLIB.Kernel.Log
 
         public override bool Info(string message, Exception e, params object[] paras)
         {
-            if (DecreaseInfo && Enabled && DecreaseTarget == ELogLevel.DEBUG)
+            if (DecreaseInfo && DecreaseEnabled && DecreaseTarget == ELogLevel.DEBUG)
             {
                 return base.Debug(message, e, paras);
             }
@@ -67,7 +66,7 @@ namespace LumosLIB.Kernel.Log
 
         public override bool Warn(string message, params object[] paras)
         {
-            if (DecreaseWarn && Enabled)
+            if (DecreaseWarn && DecreaseEnabled)
             {
                 // A target at or above the message's own level falls through to the switch
                 // default, so the message keeps its original level.
@@ -84,7 +83,7 @@ namespace LumosLIB.Kernel.Log
 
         public override bool Warn(string message, Exception e, params object[] paras)
         {
-            if (DecreaseWarn && Enabled)
+            if (DecreaseWarn && DecreaseEnabled)
             {
                 switch (DecreaseTarget)
                 {
@@ -99,7 +98,7 @@ namespace LumosLIB.Kernel.Log
 
         public override bool Error(string message, params object[] paras)
         {
-            if (DecreaseError && Enabled)
+            if (DecreaseError && DecreaseEnabled)
             {
                 switch (DecreaseTarget)
                 {
@@ -116,7 +115,7 @@ namespace LumosLIB.Kernel.Log
 
         public override bool Error(string message, Exception e, params object[] paras)
         {
-            if (DecreaseError && Enabled)
+            if (DecreaseError && DecreaseEnabled)
             {
                 switch (DecreaseTarget)
                 {
@@ -133,7 +132,7 @@ namespace LumosLIB.Kernel.Log
 
         public override bool Fatal(string message, params object[] paras)
         {
-            if (DecreaseFatal && Enabled)
+            if (DecreaseFatal && DecreaseEnabled)
             {
                 switch (DecreaseTarget)
                 {
@@ -152,7 +151,7 @@ namespace LumosLIB.Kernel.Log
 
         public override bool Fatal(string message, Exception e, params object[] paras)
         {
-            if (DecreaseFatal && Enabled)
+            if (DecreaseFatal && DecreaseEnabled)
             {
                 switch (DecreaseTarget)
                 {

@@ -103,7 +103,7 @@ namespace LumosLIB.Tools.I18n
             {
                 // A missing .mo file is tolerated so untranslated text passes through; the warning
                 // is skipped for the default language, which is expected to have no file.
-                catalog.Load("Lumos", folder);
+                catalog.Load(new NGettext.Loaders.MoLoader("Lumos", folder));
             }
             catch (FileNotFoundException e)
             {
@@ -113,7 +113,7 @@ namespace LumosLIB.Tools.I18n
 
             try
             {
-                catalog.Load("DMXPlugins", folder);
+                catalog.Load(new NGettext.Loaders.MoLoader("DMXPlugins", folder));
             }
             catch (FileNotFoundException e)
             {

@@ -1,6 +1,3 @@
-using LumosLIB.Tools.Factory;
-using DmxLib;
-using org.symefen.lumos.Kernel.DataProvider;
 
 namespace org.symefen.lumos.Kernel.Command
 {

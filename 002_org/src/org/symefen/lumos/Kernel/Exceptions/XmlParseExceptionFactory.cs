@@ -1,7 +1,5 @@
 using System;
 using System.Xml;
-using org.symefen.lumos.Kernel.Creator.Devices;
-using org.symefen.lumos.Kernel.Creator.Devices.Wizard.Comp;
 using LumosLIB.Tools;
 using LumosLIB.Tools.I18n;
 

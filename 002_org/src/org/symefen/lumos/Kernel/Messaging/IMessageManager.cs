@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using org.symefen.lumos.Kernel.Messaging.Filter;
 using org.symefen.lumos.Kernel.Messaging.Listener;
 using org.symefen.lumos.Kernel.Messaging.Message;
 using org.symefen.lumos.Kernel.Naming;

@@ -1,6 +1,5 @@
 using System.Linq;
 using org.symefen.lumos.Kernel.Messaging.Listener;
-using org.symefen.lumos.Kernel.Messaging.Filter;
 
 namespace org.symefen.lumos.Kernel.Messaging.Producer {
     /// <summary>

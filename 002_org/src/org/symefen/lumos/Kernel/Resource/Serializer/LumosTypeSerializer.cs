@@ -3,18 +3,15 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using System.Linq;
-using DMXDude_VirtualControls_Board;
 using DMXLIB;
 using LumosLIB.Kernel;
 using LumosLIB.Kernel.Log;
-using LumosLIB.Kernel.Source;
 using LumosLIB.Tools;
 using LumosLIB.Tools.I18n;
 using org.symefen.lumos.Kernel.Devices;
 using org.symefen.lumos.Kernel.Exceptions;
 using org.symefen.lumos.Kernel.Project;
 using org.symefen.lumos.Kernel.PropertyType;
-using org.symefen.lumos.Kernel.Resource.gui.presets;
 using org.symefen.lumos.Kernel.Scene;
 using org.symefen.lumos.Kernel.TimeCode;
 
