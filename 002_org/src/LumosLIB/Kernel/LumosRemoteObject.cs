@@ -4,9 +4,9 @@ namespace LumosLIB.Kernel
 {
     /// <summary>
     /// Base of kernel objects that may be handed across application domains; an object made
-    /// with infinite lifetime is never dropped by the remoting lease.
+    /// with infinite lifetime is never dropped by the remoting lease. Dispose runs DisposeHook once.
     /// </summary>
-    public abstract class LumosRemoteObject : MarshalByRefObject
+    public abstract class LumosRemoteObject : MarshalByRefObject, IDisposable
     {
         private readonly bool _infiniteLifetime;
 
@@ -22,6 +22,25 @@ namespace LumosLIB.Kernel
         public override object InitializeLifetimeService()
         {
             return _infiniteLifetime ? null : base.InitializeLifetimeService();
+        }
+
+        public bool IsDisposed { get; private set; }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected void Dispose(bool disposing)
+        {
+            if (IsDisposed) return;
+            IsDisposed = true;
+            DisposeHook(disposing);
+        }
+
+        protected virtual void DisposeHook(bool disposing)
+        {
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using org.symefen.lumos.Kernel;
-using org.symefen.lumos.Kernel.App;
 using org.symefen.lumos.Kernel.Input.Graph;
 using org.symefen.lumos.Kernel.Plugin;
 using org.symefen.lumos.Kernel.Run;
@@ -13,9 +12,6 @@ using LumosLIB.Kernel.FilterGraph.Graph;
 using org.symefen.lumos.Kernel.Exceptions;
 using org.symefen.lumos.Kernel.Scene;
 using org.symefen.lumos.Kernel.Input;
-using org.symefen.lumos.Kernel.Util;
-using org.symefen.lumos.Kernel.Output;
-using org.symefen.lumos.Kernel.Input.Controllers;
 using org.symefen.lumos.Kernel.Resource;
 using LumosLIB.Kernel.FilterGraph.Nodes;
 using LumosLIB.Kernel.FilterGraph.Factory;
@@ -218,6 +214,24 @@ namespace LumosLIB.Kernel.FilterGraph {
                 return n.testParameter(parameter, value);
             }
             return false;
+        }
+
+        /// <summary>
+        /// Copies every parameter of nodeB that nodeA has too (same name and type) and that nodeA
+        /// accepts; returns how many were copied.
+        /// </summary>
+        public int copyParameters(GraphNodeID nodeA, GraphNodeID nodeB) {
+            var a = GetGraphNodeByID(nodeA.GraphID, nodeA.NodeID);
+            var b = GetGraphNodeByID(nodeB.GraphID, nodeB.NodeID);
+            if (a == null || b == null) return 0;
+            int count = 0;
+            foreach (var pb in b.Parameters) {
+                var pa = a.Parameters.FirstOrDefault(c => c.Name == pb.Name && c.ParameterType == pb.ParameterType);
+                if (pa == null) continue;
+                var value = b.getParameter(pb);
+                if (a.testParameter(pa, value) && a.setParameter(pa, value)) count++;
+            }
+            return count;
         }
 
         public bool CanCreateAdapterGraph(EInputChannelType sourceType, EInputChannelType targetType) {

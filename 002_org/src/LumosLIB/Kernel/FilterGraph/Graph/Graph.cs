@@ -139,6 +139,8 @@ namespace LumosLIB.Kernel.FilterGraph.Graph
 
         public string ID { get { return id; } }
 
+        public string FQN { get { return "/Graph/" + ID; } }
+
         public GraphMetadata Metadata
         {
             get
@@ -231,10 +233,10 @@ namespace LumosLIB.Kernel.FilterGraph.Graph
             lock (_nodes)
                 lock (_edges)
                 {
-                    removed = _nodes.Remove(node);
-                    if (removed)
+                    if (_nodes.Contains(node))
                     {
-                        // Make sure no connections are made to this node!
+                        // Make sure no connections are made to this node! They go while the node
+                        // is still listed, so both ends can be told.
                         var toRemove = _edges.Where(c => c.Input.Parent.ID.Equals(node.ID) ||
                                                          c.Output.Parent.ID.Equals(node.ID)).ToList();
                         foreach (var edge in toRemove)
@@ -242,6 +244,7 @@ namespace LumosLIB.Kernel.FilterGraph.Graph
                             RemoveEdge(edge);
                         }
                     }
+                    removed = _nodes.Remove(node);
                     return removed;
                 } 
         }
@@ -313,9 +316,9 @@ namespace LumosLIB.Kernel.FilterGraph.Graph
             input = null;
             output = null;
             if (port1 == null || port2 == null) return false;
-            // Check for raw ports!
-            if (port1.IO == EGraphPort.RAW || port2.IO == EGraphPort.RAW ||
-                port1.Type == EGraphIOType.RAW || port2.Type == EGraphIOType.RAW) return false;
+            // Check for ports of unknown direction or type!
+            if (port1.IO == EGraphPort.UNKNOWN || port2.IO == EGraphPort.UNKNOWN ||
+                port1.Type == EGraphIOType.UNKNOWN || port2.Type == EGraphIOType.UNKNOWN) return false;
 
             bool isConnectable = false;
 
@@ -323,11 +326,11 @@ namespace LumosLIB.Kernel.FilterGraph.Graph
             //   Same type isn't connectable
             if (port1.IO == port2.IO)
             {
-                // Unless its an IO node...
+                // Unless its an IO node... (the first port is the source, as for the other pairs)
                 if (port1.IO == EGraphPort.IO)
                 {
-                    input = port1;
-                    output = port2;
+                    output = port1;
+                    input = port2;
                     isConnectable = true;
                 }
                 else

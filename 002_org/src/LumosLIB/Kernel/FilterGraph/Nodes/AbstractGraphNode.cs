@@ -4,7 +4,6 @@ using org.symefen.lumos.Kernel.Naming;
 using LumosLIB.Kernel.FilterGraph.Nodes;
 using LumosLIB.Kernel.FilterGraph.Factory;
 using System.Linq;
-using org.symefen.lumos.Kernel.Util;
 using LumosLIB.Tools;
 
 namespace LumosLIB.Kernel.FilterGraph.Nodes {
@@ -35,6 +34,8 @@ namespace LumosLIB.Kernel.FilterGraph.Nodes {
         /// Get / Set the ID of this Node
         /// </summary>
         public GraphNodeID ID { get; set; }
+
+        public string FQN { get { return "/Graph/" + ID.GraphID + "/Node/" + ID.NodeID; } }
 
         /// <summary>
         /// Get / Set the Name

@@ -1,4 +1,3 @@
-using LumosLIB.Kernel.FilterGraph.Nodes.Results;
 
 namespace LumosLIB.Kernel.FilterGraph.Nodes.IO
 {

@@ -1,6 +1,5 @@
 using LumosLIB.Kernel.FilterGraph.Nodes;
 using LumosLIB.Kernel.FilterGraph.Nodes.Ports;
-using LumosLIB.Kernel.FilterGraph.Nodes.Ports.IO;
 
 namespace LumosLIB.Kernel.FilterGraph.Nodes.IO
 {

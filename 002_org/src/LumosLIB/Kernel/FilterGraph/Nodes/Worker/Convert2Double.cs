@@ -46,10 +46,10 @@ namespace LumosLIB.Kernel.FilterGraph.Nodes.Worker {
                 var v = (object[])value;
                 // Nested arrays are searched recursively; the first element that converts wins,
                 // e.g. {"a", 3, 5.0} gives 3.0.
-                return v.Select(c => ConvertToDouble(c)).NotNull().FirstOrDefault();
+                return v.Select(c => ConvertToDouble(c)).FirstOrDefault(c => c != null);
             }
             // A null value reaches IsNumeric here.
-            if (value.IsNumeric()) {
+            if (LumosTools.IsNumeric(value)) {
                 return Convert.ToDouble(value);
             }
             return null;

@@ -52,9 +52,9 @@ namespace LumosLIB.Kernel.FilterGraph.Nodes.Worker
 			if (value is object[])
 			{
 				object[] values = (object[])value;
-				return values.Select(c => ConvertToInt(c)).NotNull().FirstOrDefault();
+				return values.Select(c => ConvertToInt(c)).FirstOrDefault(c => c != null);
 			}
-			if (value.IsNumeric())
+			if (LumosTools.IsNumeric(value))
 				return Convert.ToInt32(value);
 			return null;
 		}

@@ -121,7 +121,9 @@ namespace org.symefen.lumos.Kernel.Input
         {
             lock (_channelMetas)
             {
-                if (parent == null)
+                // Metadata the layer already offers for this channel is kept, not added twice.
+                if (GetMetadata(channel.ID) != null) { }
+                else if (parent == null)
                     _channelMetas.Add(channel.Metadata);
                 else
                     parent.AddChild(channel.Metadata);

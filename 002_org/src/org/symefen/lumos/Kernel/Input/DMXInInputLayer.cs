@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using LumosLIB.Kernel;
 using LumosLIB.Kernel.Log;
+using DMXLIB;
 
 namespace org.symefen.lumos.Kernel.Input
 {
@@ -22,7 +23,7 @@ namespace org.symefen.lumos.Kernel.Input
             inputLayerManager = manager;
 
             // Lege Metadata an
-            for (int i = 0; i < LumosConstants.MAX_DMX_IN_UNIVERSES; i++)
+            for (int i = 0; i < LumosDMXConstants.MAX_DMX_IN_UNIVERSES; i++)
             {
                 // One folder node per universe, with ID "<folder id>-<i>" and a 1-based display
                 // name, so universe 0 is shown as "Universe 1".
@@ -34,7 +35,7 @@ namespace org.symefen.lumos.Kernel.Input
 
                 // Channels are added universe by universe, slot by slot, so a channel's list index
                 // equals universe * UNIVERSE_SIZE + slot. setDMXChannel relies on this order.
-                for (int j = 0; j < LumosConstants.UNIVERSE_SIZE; j++)
+                for (int j = 0; j < LumosDMXConstants.UNIVERSE_SIZE; j++)
                     AddInputChannel(new DMXInInputChannel(string.Format("{0}-{1}-{2}", DMX_IN_INPUT_CHANNEL_ID, i, j),
                         this, metadata, j, i), metadata);
             }
@@ -47,7 +48,7 @@ namespace org.symefen.lumos.Kernel.Input
         {
             // For example, with a universe size of 512, universe 1 and offset 3 give index 515.
             // Any index outside the channel list returns false instead of throwing.
-            int channel = (universe * LumosConstants.UNIVERSE_SIZE) + offset;
+            int channel = (universe * LumosDMXConstants.UNIVERSE_SIZE) + offset;
             var channels = Channels;
             if (channel < 0 || channel >= channels.Count)
                 return false;

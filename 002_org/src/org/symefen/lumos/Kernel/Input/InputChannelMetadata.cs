@@ -160,6 +160,13 @@ namespace org.symefen.lumos.Kernel.Input
         }
 
         /// <summary>
+        /// Initialisiert ein neues Channel-Metadata-Objekt ohne Parent
+        /// </summary>
+        public InputChannelMetadata(InputChannelID id, string name) : this(id, name, (InputChannelMetadata)null)
+        {
+        }
+
+        /// <summary>
         /// Field initializers run before any constructor body, so the list exists even though it is
         /// declared below the constructors.
         /// </summary>

@@ -55,7 +55,7 @@ namespace org.symefen.lumos.Kernel.Input
 			//Umrechnen
 			if(this.inputMin!=0 || this.inputMax !=1) {
 				// Skipped for the default 0..1 range, which passes values through unchanged.
-				prepared = val.RuleOfThree(inputMax, inputMin, 1, 0);
+				prepared = LumosTools.RuleOfThree(val, inputMax, inputMin, 1, 0);
 			}
 			
 			// An equal value returns early, so Changed is not raised for repeats.
@@ -78,20 +78,22 @@ namespace org.symefen.lumos.Kernel.Input
 						
 						// newValue must be a boxed double. Any other type throws
 						// InvalidCastException.
-						var val = (double)newValue;
+						var prepared = (double)newValue;
+						var val = prepared;
 						
 						//Umrechnen
 						if(this.inputMin!=0 || this.inputMax !=1) {
 							// The arguments are in the reverse order of the call in SetValue.
-							val = val.RuleOfThree(1, 0, inputMax, inputMin);
+							val = LumosTools.RuleOfThree(val, 1, 0, inputMax, inputMin);
 						}
 						
 						// An unchanged value counts as handled. Otherwise the result is true only
-						// when CustomFeedback is set and returns true.
-						if( ChannelValue is double && ((double)ChannelValue) == val) {
+						// when CustomFeedback is set and returns true. The channel keeps the 0..1
+						// value, as SetValue does; the device side gets the raw-range value.
+						if( ChannelValue is double && ((double)ChannelValue) == prepared) {
 							return true;
 						} else {
-							ChannelValue = val;
+							ChannelValue = prepared;
 						    return CustomFeedback != null && CustomFeedback(id, val);
 						}
 					};

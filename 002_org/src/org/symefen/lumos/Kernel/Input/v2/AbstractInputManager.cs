@@ -7,7 +7,6 @@ using LumosLIB.Tools.I18n;
 using org.symefen.lumos.Kernel.Exceptions;
 using org.symefen.lumos.Kernel.Input.v2.Bank;
 using org.symefen.lumos.Kernel.Run;
-using org.symefen.lumos.src.Kernel.Input.v2;
 
 namespace org.symefen.lumos.Kernel.Input.v2
 {
@@ -51,7 +50,7 @@ namespace org.symefen.lumos.Kernel.Input.v2
                 // view is not one atomic snapshot.
                 lock (_sources)
                 {
-                    sbs = _sources.Where(c => c.RecievesFeedback).OfType<IInputSink>();
+                    sbs = _sources.Where(c => c.RecievesFeedback != EFeedbackType.None).OfType<IInputSink>();
                     retval.AddRange(sbs);
                 }
                 // The caller gets a new list on each call; later registrations do not show up in
@@ -91,7 +90,7 @@ namespace org.symefen.lumos.Kernel.Input.v2
                 {
                     // This mirrors RegisteredSinks: sinks that provide feedback and are sources
                     // too are added after the plain sources.
-                    sbs = _sinks.Where(c => c.ProvidesFeedback).OfType<IInputSource>();
+                    sbs = _sinks.Where(c => c.ProvidesFeedback != EFeedbackType.None).OfType<IInputSource>();
                     retval.AddRange(sbs);
                 }
                 IEnumerable<IInputSource> ro = retval.AsReadOnly();
@@ -117,7 +116,7 @@ namespace org.symefen.lumos.Kernel.Input.v2
             {
                 lock (_sources)
                 {
-                    retval = _sources.Where(c => c.RecievesFeedback).OfType<IInputSink>().FirstOrDefault(c => Equals(c.ID, sinkId));
+                    retval = _sources.Where(c => c.RecievesFeedback != EFeedbackType.None).OfType<IInputSink>().FirstOrDefault(c => Equals(c.ID, sinkId));
                 }
             }
             return retval;
@@ -181,7 +180,7 @@ namespace org.symefen.lumos.Kernel.Input.v2
             {
                 lock (_sinks)
                 {
-                    retval = _sinks.Where(c => c.ProvidesFeedback).OfType<IInputSource>()
+                    retval = _sinks.Where(c => c.ProvidesFeedback != EFeedbackType.None).OfType<IInputSource>()
                         .FirstOrDefault(c => Equals(c.ID, sourceId));
                 }
             }

@@ -1,5 +1,4 @@
 using LumosLIB.Kernel;
-using org.symefen.lumos.src.Kernel.Input.v2;
 using DMXLIB;
 
 namespace org.symefen.lumos.Kernel.Input.v2
