@@ -136,7 +136,9 @@ namespace LumosLIB.Kernel.FilterGraph {
                         var factory = _factorys.Values.FirstOrDefault(c => c.AvailableNodes.Any(d => d.ID.Equals(meta.ID)));
                         //Find the factory
                         if (factory != null) {
-                            var node = factory.createNewInstance(newNodeID, meta);
+                            // The template is handed on with the target graph as its GraphID,
+                            // so the node gets an ID (and port IDs) of this graph.
+                            var node = factory.createNewInstance(newNodeID, new GraphNodeMetadata(new GraphNodeID(graphId, meta.ID.NodeID), meta.Type, meta.Name));
                             //Add the node to the graph
                             if(node != null) {
                                 graph.AddNode(node);
