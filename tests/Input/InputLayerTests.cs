@@ -1,0 +1,133 @@
+using System.Collections.Generic;
+using System.Linq;
+using org.symefen.lumos.Kernel.Input;
+using Xunit;
+
+namespace Kernel.Tests.Input
+{
+    public class InputLayerTests
+    {
+        private static InputLayerManager Manager => InputLayerManager.getInstance();
+
+        [Fact]
+        public void RequestedRangeChannelReachesLinkedListenerUntilUnlinked()
+        {
+            using (new RunningKernel())
+            {
+                var layer = new FaderLayer("job1-layer");
+                var listener = new RecordingListener("job1-listener", EInputChannelType.RANGE);
+                Assert.True(Manager.registerInputLayer(layer));
+                Manager.registerInputListener(listener);
+                try
+                {
+                    Assert.True(Manager.requestChannel(layer.FaderMeta));
+                    // the offered metadata is not listed a second time once the channel exists
+                    Assert.Single(layer.ChannelMetadata);
+                    var channel = Manager.getInputChannelByID(layer.FaderMeta.ID);
+                    var lm = Manager.getInputListenerByID("job1-listener-in");
+                    Assert.True(Manager.canLinkInputToListener(lm, channel));
+                    Assert.True(Manager.linkInputToListener(lm, channel));
+                    Assert.False(Manager.canLinkInputToListener(lm, channel));
+
+                    layer.Fader.SetValue(50);
+                    layer.Fader.SetValue(50);
+                    Assert.Equal(new object[] { 0.5 }, listener.Values);
+
+                    Assert.True(Manager.removeInputFromListener(lm, channel));
+                    layer.Fader.SetValue(20);
+                    Assert.Equal(new object[] { 0.5 }, listener.Values);
+                    Assert.Single(listener.Detached);
+                }
+                finally
+                {
+                    Manager.deregisterInputListener(listener);
+                    Manager.deregisterInputLayer(layer);
+                }
+            }
+        }
+
+        [Fact]
+        public void AdapterGraphsConvertBetweenRangeAndButton()
+        {
+            using (new RunningKernel())
+            {
+                var layer = new FaderLayer("job2-layer");
+                var button = new ButtonChannel("button", layer);
+                layer.AddButton(button);
+                var toButton = new RecordingListener("job2-button", EInputChannelType.BUTTON);
+                var toRange = new RecordingListener("job2-range", EInputChannelType.RANGE);
+                Manager.registerInputLayer(layer);
+                Manager.registerInputListener(toButton);
+                Manager.registerInputListener(toRange);
+                try
+                {
+                    Manager.requestChannel(layer.FaderMeta);
+                    var fader = Manager.getInputChannelByID(layer.FaderMeta.ID);
+                    var buttonMeta = Manager.getInputChannelByID(button.ID);
+                    Assert.True(Manager.linkInputToListener(toButton.Root, fader));
+                    Assert.True(Manager.linkInputToListener(toRange.Root, buttonMeta));
+
+                    var graph = Manager.GetConnectionGraph(fader.ID, toButton.Root);
+                    var outputs = new List<object>();
+                    foreach (var v in new[] { 30.0, 60.0, 50.0, 40.0 })
+                    {
+                        layer.Fader.SetValue(v);
+                        outputs.Add(graph.getOutput("ButtonOutputPort"));
+                    }
+                    Assert.Equal(new object[] { 0.0, 1.0, 1.0, 0.0 }, outputs);
+                    // the repeated 1 is not sent again
+                    Assert.Equal(new object[] { 0.0, 1.0, 0.0 }, toButton.Values);
+
+                    button.ChannelValue = true;
+                    Assert.Equal(new object[] { true }, toRange.Values);
+                }
+                finally
+                {
+                    Manager.deregisterInputListener(toButton);
+                    Manager.deregisterInputListener(toRange);
+                    Manager.deregisterInputLayer(layer);
+                }
+            }
+        }
+
+        [Fact]
+        public void FeedbackReachesDeviceInRawRangeAndLearnReportsMovedChannel()
+        {
+            using (new RunningKernel())
+            {
+                var layer = new FaderLayer("job3-layer");
+                var listener = new RecordingListener("job3-listener", EInputChannelType.RANGE);
+                Manager.registerInputLayer(layer);
+                Manager.registerInputListener(listener);
+                try
+                {
+                    Manager.requestChannel(layer.FaderMeta);
+                    var channel = Manager.getInputChannelByID(layer.FaderMeta.ID);
+                    Manager.linkInputToListener(listener.Root, channel);
+                    var device = new List<object>();
+                    layer.Fader.CustomFeedback = (id, v) => { device.Add(v); return true; };
+
+                    Manager.registerListenerFeedback(listener.Root, channel);
+                    Manager.sendFeedback(listener.Root, 0.25);
+                    Assert.Equal(new object[] { 25.0 }, device);
+                    // the channel keeps the 0..1 value, so the listeners get it as 0.25
+                    Assert.Equal(0.25, layer.Fader.ChannelValue);
+                    Assert.Equal(new object[] { 0.25 }, listener.Values);
+
+                    var learned = new List<InputChannelID>();
+                    Assert.True(Manager.putLearnCallback((id, test) => { learned.Add(id); return true; }));
+                    Assert.False(Manager.putLearnCallback((id, test) => true));
+                    layer.Fader.SetValue(10);
+                    Assert.Empty(learned);
+                    layer.Fader.SetValue(60);
+                    Assert.Equal(new[] { layer.FaderMeta.ID }, learned);
+                }
+                finally
+                {
+                    Manager.deregisterInputListener(listener);
+                    Manager.deregisterInputLayer(layer);
+                }
+            }
+        }
+    }
+}
