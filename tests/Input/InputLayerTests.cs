@@ -129,5 +129,29 @@ namespace Kernel.Tests.Input
                 }
             }
         }
+
+        [Fact]
+        public void DmxInLayerValuesReachLinkedListener()
+        {
+            using (new RunningKernel())
+            {
+                var layer = (IDMXInputLayer)Manager.getSpecialInputLayer(ESpecialInputLayerType.DMX_IN, null);
+                Assert.Same(layer, Manager.getSpecialInputLayer(ESpecialInputLayerType.DMX_IN, null));
+                var listener = new RecordingListener("dmxin-listener", EInputChannelType.RANGE);
+                Manager.registerInputListener(listener);
+                try
+                {
+                    var channel = Manager.getInputChannelByID(layer.Channels[1].ID);
+                    Assert.True(Manager.linkInputToListener(listener.Root, channel));
+                    Assert.True(layer.setDMXChannel(0, 1, 255));
+                    Assert.False(layer.setDMXChannel(8, 0, 255));
+                    Assert.Equal(new object[] { 1.0 }, listener.Values);
+                }
+                finally
+                {
+                    Manager.deregisterInputListener(listener);
+                }
+            }
+        }
     }
 }
