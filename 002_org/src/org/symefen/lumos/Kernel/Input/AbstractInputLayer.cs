@@ -122,7 +122,7 @@ namespace org.symefen.lumos.Kernel.Input
             lock (_channelMetas)
             {
                 // Metadata the layer already offers for this channel is kept, not added twice.
-                if (GetMetadata(channel.ID) != null) { }
+                if ((parent == null ? (IEnumerable<InputChannelMetadata>)_channelMetas : parent.Childs).Any(c => c.ID.Equals(channel.ID))) { }
                 else if (parent == null)
                     _channelMetas.Add(channel.Metadata);
                 else
