@@ -14,7 +14,7 @@ namespace org.symefen.lumos.Kernel.Resource
     /// </summary>
     internal sealed class ResourceResourceProvider : IResourceProvider
     {
-        private readonly ResourceManager _manager;
+        private readonly System.Resources.ResourceManager _manager;
         private readonly ReadOnlyCollection<string> _suffixes;
         private readonly IDictionary<EResourceDataType, List<string>> _knownResources;
         private readonly string _name;
@@ -22,7 +22,7 @@ namespace org.symefen.lumos.Kernel.Resource
         public ResourceResourceProvider(string resourceBundle, string[] suffixes, Assembly assembly, IDictionary<string, EResourceDataType> knownResources)
         {
             _name = this.GetType().Name + " [" + resourceBundle + "]";
-            _manager = new ResourceManager(resourceBundle, assembly);
+            _manager = new System.Resources.ResourceManager(resourceBundle, assembly);
             // Longest suffix first, so a name ending in both ".x" and ".tar.x" loses the longer
             // one; e.g. suffixes {".png", ".p"} check ".png" before ".p".
             _suffixes = suffixes.NullToEmpty().NotNull().OrderByDescending(c => c.Length).ToList().AsReadOnly();

@@ -4,6 +4,7 @@ using org.symefen.lumos.Kernel.Run;
 using org.symefen.lumos.Kernel.Naming;
 using System.Collections.Generic;
 using LumosLIB.Tools;
+using I18n = LumosLIB.Tools.I18n;
 
 namespace org.symefen.lumos.Kernel.Settings
 {

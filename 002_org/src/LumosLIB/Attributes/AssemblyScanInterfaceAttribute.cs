@@ -1,0 +1,13 @@
+using System;
+
+// first form, written for issue 3; the owning area completes it
+namespace LumosLIB.Attributes
+{
+    /// <summary>
+    /// Marks an interface whose implementations are found by scanning assemblies.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Interface)]
+    public class AssemblyScanInterfaceAttribute : Attribute
+    {
+    }
+}
