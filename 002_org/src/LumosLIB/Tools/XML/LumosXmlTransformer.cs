@@ -85,15 +85,18 @@ namespace LumosLIB.Tools.XML
             {
                 // Copying the element keeps its name and attributes; its children are removed and
                 // then rebuilt one by one so nested instructions get evaluated instead of copied
-                // verbatim.
+                // verbatim, while text and other non-element nodes are copied as they are.
                 var newNode = new XElement(templateNode);
                 newNode.RemoveNodes();
 
                 rootNode.Add(newNode);
 
-                foreach (var e in templateNode.Elements())
+                foreach (var n in templateNode.Nodes())
                 {
-                    AddNode(e, newNode, input);
+                    if (n is XElement e)
+                        AddNode(e, newNode, input);
+                    else
+                        newNode.Add(n);
                 }
             }
         }

@@ -78,7 +78,7 @@ namespace org.symefen.lumos.Kernel.Resource {
                 try {
                     using (XmlTextReader xmlReader = new XmlTextReader(data.ToMS())) {
                         xmlReader.XmlResolver = null;
-                        xmlReader.Read();
+                        xmlReader.MoveToContent();
                         if (xmlReader.Name == "ManagedTreeData") {
                             string versionString = xmlReader.GetAttribute("Version");
                             return LumosTools.TryString2Double(versionString, out double dummy, null);
