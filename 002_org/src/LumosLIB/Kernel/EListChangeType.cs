@@ -1,10 +1,12 @@
-// first form, written for issue 3; the owning area completes it
 namespace LumosLIB.Kernel
 {
+    // first form, written for issue 7; the owning area completes it
     /// <summary>
-    /// How a list changed.
+    /// The kind of change a changed list reports.
     /// </summary>
     public enum EListChangeType
     {
+        ADD,
+        REMOVE
     }
 }
