@@ -28,7 +28,7 @@ namespace Kernel.Tests.Input
         [Fact]
         public void GraphBuiltByHandProcessesValuesAndRefusesCyclesAndMismatches()
         {
-            using (new RunningKernel())
+            using (new KernelRun())
             {
                 var g = Manager.createNewGraph();
                 try

@@ -12,7 +12,7 @@ namespace Kernel.Tests.Input
         [Fact]
         public void RequestedRangeChannelReachesLinkedListenerUntilUnlinked()
         {
-            using (new RunningKernel())
+            using (new KernelRun())
             {
                 var layer = new FaderLayer("job1-layer");
                 var listener = new RecordingListener("job1-listener", EInputChannelType.RANGE);
@@ -49,7 +49,7 @@ namespace Kernel.Tests.Input
         [Fact]
         public void AdapterGraphsConvertBetweenRangeAndButton()
         {
-            using (new RunningKernel())
+            using (new KernelRun())
             {
                 var layer = new FaderLayer("job2-layer");
                 var button = new ButtonChannel("button", layer);
@@ -93,7 +93,7 @@ namespace Kernel.Tests.Input
         [Fact]
         public void FeedbackReachesDeviceInRawRangeAndLearnReportsMovedChannel()
         {
-            using (new RunningKernel())
+            using (new KernelRun())
             {
                 var layer = new FaderLayer("job3-layer");
                 var listener = new RecordingListener("job3-listener", EInputChannelType.RANGE);
@@ -131,9 +131,43 @@ namespace Kernel.Tests.Input
         }
 
         [Fact]
+        public void LinksSurviveKernelRestartAndWaitForTheirLayer()
+        {
+            var layer = new FaderLayer("job4-layer");
+            var listener = new RecordingListener("job4-listener", EInputChannelType.RANGE);
+            try
+            {
+                using (new KernelRun())
+                {
+                    Manager.registerInputLayer(layer);
+                    Manager.registerInputListener(listener);
+                    Manager.requestChannel(layer.FaderMeta);
+                    Assert.True(Manager.linkInputToListener(listener.Root, Manager.getInputChannelByID(layer.FaderMeta.ID)));
+                }
+                // the layer's owner goes with the kernel run
+                Manager.deregisterInputLayer(layer);
+                Assert.Empty(Manager.linkedChannels(listener.Root));
+
+                using (new KernelRun())
+                {
+                    Assert.Empty(Manager.linkedChannels(listener.Root));
+                    Manager.registerInputLayer(layer);
+                    Assert.Equal(layer.FaderMeta.ID, Manager.linkedChannels(listener.Root).Single().ID);
+                    layer.Fader.SetValue(70);
+                    Assert.Equal(new object[] { 0.7 }, listener.Values);
+                }
+            }
+            finally
+            {
+                Manager.deregisterInputListener(listener);
+                Manager.deregisterInputLayer(layer);
+            }
+        }
+
+        [Fact]
         public void DmxInLayerValuesReachLinkedListener()
         {
-            using (new RunningKernel())
+            using (new KernelRun())
             {
                 var layer = (IDMXInputLayer)Manager.getSpecialInputLayer(ESpecialInputLayerType.DMX_IN, null);
                 Assert.Same(layer, Manager.getSpecialInputLayer(ESpecialInputLayerType.DMX_IN, null));

@@ -15,7 +15,7 @@ namespace Kernel.Tests.Input
         [Fact]
         public void SourcesAndSinksRegisterByUniqueIdAndSourcesProduceValues()
         {
-            using (new RunningKernel())
+            using (new KernelRun())
             {
                 var button = new ButtonInputSource("job6-button", "Button", new ParameterCategory("Test"));
                 var sink = new RecordingSink("job6-sink");

@@ -4,27 +4,10 @@ using System.Collections.ObjectModel;
 using LumosLIB.Kernel;
 using org.symefen.lumos.Kernel.Input;
 using org.symefen.lumos.Kernel.Input.v2;
-using org.symefen.lumos.Kernel.Main;
 using Xunit;
 
 namespace Kernel.Tests.Input
 {
-    /// <summary>
-    /// Starts the kernel for one test and stops it again.
-    /// </summary>
-    public sealed class RunningKernel : IDisposable
-    {
-        private readonly KernelRunManager _kernel = new KernelRunManager();
-
-        public RunningKernel()
-        {
-            _kernel.ParseRunParameters("-nonetwork");
-            Assert.True(_kernel.Start());
-        }
-
-        public void Dispose() => _kernel.Stop();
-    }
-
     /// <summary>
     /// A layer that offers one RANGE channel (raw 0..100) and makes it when it is requested.
     /// </summary>

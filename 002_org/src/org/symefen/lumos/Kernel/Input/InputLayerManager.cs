@@ -17,6 +17,14 @@ namespace org.symefen.lumos.Kernel.Input
         /// </summary>
         public const string KERNEL_SESSION_NAME = "Kernel";
 
+        /// <summary>
+        /// The links and special layers, kept between kernel runs.
+        /// </summary>
+        private static readonly LumosResourceMetadata LINKS_FILE =
+            new LumosResourceMetadata("InputLinks.xml", ELumosResourceType.MANAGED_TREE);
+
+        private const int LINKS_FILE_VERSION = 1;
+
         private static readonly InputLayerManager instance = new InputLayerManager();
 
         public static InputLayerManager getInstance()
@@ -32,16 +40,42 @@ namespace org.symefen.lumos.Kernel.Input
 
         protected override IGraphManager GraphManager => Graph.GraphManager.getInstance();
 
-        public ReadOnlyCollection<Type> ManagerDependencies => new ReadOnlyCollection<Type>(new[] { typeof(GraphManager) });
+        public ReadOnlyCollection<Type> ManagerDependencies => new ReadOnlyCollection<Type>(new[] { typeof(GraphManager), typeof(ResourceManager) });
 
         public void initialize() => initializeManager();
         public void shutdown() => shutdownManager();
 
         /// <summary>
-        /// Links are dropped and learn mode ends; layers and listeners stay with their owners.
+        /// Restores the special layers and the links; a link whose layer or listener is not there
+        /// yet waits until it registers.
+        /// </summary>
+        protected override void initializeManager()
+        {
+            base.initializeManager();
+            IResourceManager resourceManager = ResourceManager.getInstance();
+            // The resource manager is made anew for each kernel run.
+            if (!resourceManager.hasSerializer(typeof(InputID)))
+                resourceManager.registerResourceSerializer(new InputIDSerializer());
+            if (!resourceManager.existsResource(EResourceType.APPLICATION, LINKS_FILE))
+                return;
+            LumosResource res = resourceManager.loadResource(EResourceAccess.READ, EResourceType.APPLICATION, LINKS_FILE);
+            if (res == null || res.ManagedData == null)
+                return;
+            loadSpecialLayersFromManagedTree(res.ManagedData);
+            loadFromManagedTree(res.ManagedData, LINKS_FILE_VERSION);
+        }
+
+        /// <summary>
+        /// The links are saved, then dropped, and learn mode ends; layers and listeners stay with
+        /// their owners.
         /// </summary>
         protected override void shutdownManager()
         {
+            LumosResource res = new LumosResource(LINKS_FILE.Name, new ManagedTreeItem("InputLinks"));
+            saveSpecialLayersToManagedTree(res.ManagedData);
+            saveToManagedTree(res.ManagedData);
+            ResourceManager.getInstance().saveResource(EResourceType.APPLICATION, res);
+
             removeAllInputsFromAllListeners();
             releaseLearnCallback();
             base.shutdownManager();
