@@ -17,6 +17,7 @@ namespace org.symefen.lumos.Kernel.Net {
 
         private readonly Dictionary<int, UdpListener> udpListeners = new Dictionary<int, UdpListener>();
         private UdpSender udpSender;
+        private IPAddress broadcastAddress = IPAddress.Broadcast;
 
         private readonly object bufferLocker = new object();
 
@@ -55,6 +56,18 @@ namespace org.symefen.lumos.Kernel.Net {
             }
         }
 
+        /// <summary>
+        /// The address the UDP broadcasts go to; IPAddress.Broadcast unless a setting names another.
+        /// </summary>
+        protected IPAddress BroadcastAddress {
+            get { return broadcastAddress; }
+            set {
+                broadcastAddress = value ?? IPAddress.Broadcast;
+                if (udpSender != null)
+                    udpSender.TargetAddress = broadcastAddress;
+            }
+        }
+
         public IEnumerable<string> IPAddresses {
             get {
                 lock (bufferLocker) {
@@ -63,8 +76,8 @@ namespace org.symefen.lumos.Kernel.Net {
                     if (_ipAddresses == null) {
                         try {
                             _ipAddresses = (from n in NetworkInterface.GetAllNetworkInterfaces()
-                                            where n.OperationalStatus == OperationalStatus.Up &&
-                                                n.NetworkInterfaceType != NetworkInterfaceType.Loopback
+                                            where n.OperationalStatus == OperationalStatus.Up ||
+                                                n.NetworkInterfaceType == NetworkInterfaceType.Loopback
                                             from ip in n.GetIPProperties().UnicastAddresses
                                             let address = ip.Address
                                             where address.AddressFamily == AddressFamily.InterNetwork
@@ -128,7 +141,7 @@ namespace org.symefen.lumos.Kernel.Net {
         }
 
         protected void startUdpSendService() {
-            udpSender = new UdpSender(this);
+            udpSender = new UdpSender(this) { TargetAddress = broadcastAddress };
             log.Info("UDP Sender started.");
 
             udpSender.registerAction(() =>

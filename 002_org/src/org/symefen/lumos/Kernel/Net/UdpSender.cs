@@ -26,6 +26,11 @@ namespace org.symefen.lumos.Kernel.Net {
             senderThread.Start();
         }
 
+        /// <summary>
+        /// Where the datagrams go; the net manager sets it from its broadcast address setting.
+        /// </summary>
+        public IPAddress TargetAddress { get; set; } = IPAddress.Broadcast;
+
         public bool IsDisposed {
             get;
             private set;
@@ -51,7 +56,7 @@ namespace org.symefen.lumos.Kernel.Net {
             if (IsDisposed)
                 throw new ObjectDisposedException(string.Empty);
             lock (senderActions) {
-                sender.Send(data, data.Length, new IPEndPoint(IPAddress.Broadcast, port));
+                sender.Send(data, data.Length, new IPEndPoint(TargetAddress, port));
             }
         }
 
@@ -61,7 +66,7 @@ namespace org.symefen.lumos.Kernel.Net {
                     lock (senderActions) {
                         foreach (var pair in senderActions.Select(c => c()).NotNull()) {
                             try {
-                                sender.Send(pair.Right, pair.Right.Length, new IPEndPoint(IPAddress.Broadcast, pair.Left));
+                                sender.Send(pair.Right, pair.Right.Length, new IPEndPoint(TargetAddress, pair.Left));
                             } catch {
                             }
                         }
