@@ -219,6 +219,7 @@ namespace org.symefen.lumos.Kernel.Monitoring
             this.cpuPrivilegedUsage =
                 getMonitorSlot(MonitoringManagerName, "CPU Privileged Usage", EMonitorSlotType.PERCENT);
             base.initializeManager();
+            secTimer.Change(1000, 1000);
             registerProcessMonitorThreadRun(processMonitorThreadRun, "MonitorManager-ProcessMonitor");
             // Modules are initialized before stored values are loaded into them.
             StatisticModules.ForEach(c => c.initialize());
@@ -235,12 +236,13 @@ namespace org.symefen.lumos.Kernel.Monitoring
         }
 
         /// <summary>
-        /// Stops the per-second reset before saving so it does not run during shutdown.
+        /// Stops the per-second reset before saving so it does not run during shutdown; a new
+        /// initialize starts it again.
         /// </summary>
         protected override void shutdownManager()
         {
             base.shutdownManager();
-            secTimer.Dispose();
+            secTimer.Change(Timeout.Infinite, Timeout.Infinite);
             var stored = new HashSet<string>();
             var res = new ManagedTreeItem("Statistics");
             foreach (var module in StatisticModules)
@@ -252,7 +254,7 @@ namespace org.symefen.lumos.Kernel.Monitoring
             }
             // Keeps stored data of modules not registered in this run, so their values survive
             // until they register again.
-            res.AddChildren((loadedModulesFile?.ManagedData?.Children).NullToEmpty().Where(c => !stored.Contains(c.Name)));
+            res.AddChildren((loadedModulesFile?.ManagedData?.Children).NullToEmpty().Where(c => !stored.Contains(c.Name)).Select(c => c.Clone()));
             ResourceManager.saveResource(EResourceType.APPLICATION, new LumosResource(STATISTIC_FILE.Name, res));
         }
 

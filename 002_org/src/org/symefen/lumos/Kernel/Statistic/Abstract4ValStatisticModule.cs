@@ -96,8 +96,8 @@ namespace org.symefen.lumos.Kernel.Statistic
 		protected abstract double? CurrentValue { get; }
 
 		/// <summary>
-		/// The current value is added into _totalValue here, and then added again when Total is
-		/// written.
+		/// The current value is added to the stored total only when Total is written, so saving
+		/// twice in one session does not count it twice.
 		/// </summary>
 		public override void saveValues(ManagedTreeItem item)
 		{
@@ -107,7 +107,6 @@ namespace org.symefen.lumos.Kernel.Statistic
 			{
 				if (_maxValue < current.Value)
 					_maxValue = current.Value;
-				_totalValue += current.Value;
 			}
 			IEnumerable<double> values = current != null ? _lastValues.Prepend(current.Value) : _lastValues;
 
