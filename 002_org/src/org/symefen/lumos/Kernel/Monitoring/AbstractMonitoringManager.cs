@@ -219,7 +219,6 @@ namespace org.symefen.lumos.Kernel.Monitoring
             this.cpuPrivilegedUsage =
                 getMonitorSlot(MonitoringManagerName, "CPU Privileged Usage", EMonitorSlotType.PERCENT);
             base.initializeManager();
-            secTimer.Change(1000, 1000);
             registerProcessMonitorThreadRun(processMonitorThreadRun, "MonitorManager-ProcessMonitor");
             // Modules are initialized before stored values are loaded into them.
             StatisticModules.ForEach(c => c.initialize());
@@ -236,13 +235,12 @@ namespace org.symefen.lumos.Kernel.Monitoring
         }
 
         /// <summary>
-        /// Stops the per-second reset before saving so it does not run during shutdown; a new
-        /// initialize starts it again.
+        /// Stops the per-second reset before saving so it does not run during shutdown.
         /// </summary>
         protected override void shutdownManager()
         {
             base.shutdownManager();
-            secTimer.Change(Timeout.Infinite, Timeout.Infinite);
+            secTimer.Dispose();
             var stored = new HashSet<string>();
             var res = new ManagedTreeItem("Statistics");
             foreach (var module in StatisticModules)

@@ -10,6 +10,10 @@ namespace org.symefen.lumos.Kernel.Settings
         public const string PING_TIMEOUT = "CONNECTION.PING_TIMEOUT";
         public const string FREEZE_ON_SHUTDOWN = "KERNEL.FREEZE_ON_SHUTDOWN";
         public const string GLOBAL_ENABLE_HEARTBEAT = "DMX.GLOBAL_ENABLE_HEARTBEAT";
+        /// <summary>
+        /// The address the kernel's UDP broadcasts go to; 255.255.255.255 unless set.
+        /// </summary>
+        public const string NET_BROADCAST_ADDRESS = "NET.BROADCAST_ADDRESS";
         public const string DMX_IN_MAPPING_PRIO = "DMX.DMX_IN_MAPPING_PRIO";
         /// <summary>
         /// Choices of DMX_IN_MAPPING_PRIO share its path and differ only by the suffix after "#".
