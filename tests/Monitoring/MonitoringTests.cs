@@ -4,6 +4,8 @@ using System.Linq;
 using System.Threading;
 using org.symefen.lumos.Kernel.Main;
 using org.symefen.lumos.Kernel.Monitoring;
+using org.symefen.lumos.Kernel.Resource;
+using org.symefen.lumos.Kernel.Statistic;
 using Xunit;
 
 namespace Kernel.Tests.Monitoring
@@ -83,6 +85,50 @@ namespace Kernel.Tests.Monitoring
             finally
             {
                 kernel.Stop();
+            }
+        }
+    
+        private class StoredModule : AbstractStatisticModule
+        {
+            public StoredModule() : base("TestStored") { }
+            public override string ToDisplayString() => "";
+            public override void saveValues(ManagedTreeItem item) => item.setValue("Value", 42);
+        }
+
+        private static ManagedTreeItem SavedStatistics() =>
+            ResourceManager.getInstance().loadResource(EResourceAccess.READ, EResourceType.APPLICATION,
+                new LumosResourceMetadata("Statistics.xml", ELumosResourceType.MANAGED_TREE)).ManagedData;
+
+        [Fact]
+        public void StatisticsAreSavedAndReadBackAfterARestart()
+        {
+            using (new KernelRun())
+                MonitoringManager.getInstance().registerStatisticModule(new StoredModule());
+
+            double totalBefore, lastSession;
+            using (new KernelRun())
+            {
+                var saved = SavedStatistics();
+                Assert.Equal(42, saved.GetChild("TestStored").getValue<int>("Value"));
+                var runtime = saved.GetChild("Runtime");
+                totalBefore = runtime.getValue<double>("Total");
+                lastSession = runtime.getValue<double>("0");
+                Assert.True(totalBefore >= lastSession);
+                Assert.Contains("Total Runtime", MonitoringManager.getInstance().StatisticModules.Single(c => c.Name == "Runtime").ToDisplayString());
+                Thread.Sleep(500);
+                // this run has no TestStored module: its saved values are kept at shutdown
+            }
+
+            using (new KernelRun())
+            {
+                var saved = SavedStatistics();
+                Assert.Equal(42, saved.GetChild("TestStored").getValue<int>("Value"));
+                var runtime = saved.GetChild("Runtime");
+                double session = runtime.getValue<double>("0");
+                Assert.True(session >= 0.5);
+                Assert.Equal(lastSession, runtime.getValue<double>("1"), 6);
+                // the session counts once in the total
+                Assert.Equal(totalBefore + session, runtime.getValue<double>("Total"), 3);
             }
         }
     }
