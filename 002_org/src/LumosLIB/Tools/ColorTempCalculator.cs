@@ -1,4 +1,3 @@
-using DMXLIB.DataObjects;
 using org.symefen.lumos.Kernel.PropertyType;
 using System;
 using System.Drawing;

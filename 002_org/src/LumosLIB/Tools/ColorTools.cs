@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using org.symefen.wkdt;
-using org.symefen.wkdt.DeviceManaging;
 using System.Text.RegularExpressions;
 using org.symefen.lumos.Kernel.PropertyType;
 using org.symefen.lumos.Kernel.Exceptions;
