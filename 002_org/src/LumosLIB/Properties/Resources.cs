@@ -1,0 +1,30 @@
+using System.IO;
+
+namespace LumosLIB.Properties
+{
+    /// <summary>
+    /// The library's embedded resources: the vendor colour lists (CSV lines "id;colour;name", the
+    /// colour as "b;g;r" or "#bbggrr"), read from the files beside this one that Kernel.csproj
+    /// embeds under their own names.
+    /// </summary>
+    internal static class Resources
+    {
+        internal static byte[] COLOR_Standard => read("COLOR_Standard.csv");
+        internal static byte[] COLOR_Lee => read("COLOR_Lee.csv");
+        internal static byte[] COLOR_Chromagel => read("COLOR_Chromagel.csv");
+        internal static byte[] COLOR_Supergel => read("COLOR_Supergel.csv");
+
+        private static byte[] read(string name)
+        {
+            using (Stream s = typeof(Resources).Assembly.GetManifestResourceStream(name))
+            {
+                if (s == null) return null;
+                using (var ms = new MemoryStream())
+                {
+                    s.CopyTo(ms);
+                    return ms.ToArray();
+                }
+            }
+        }
+    }
+}
