@@ -54,7 +54,7 @@ namespace LumosLIB.Tools
 
           case ".mp3":
             {
-              using (var reader = new Mp3FileReader(buffer.ToMS()))
+              using (var reader = new Mp3FileReader(buffer.ToMS(), wf => new NLayer.NAudioSupport.Mp3FrameDecompressor(wf)))
               {
                 return GetWAVE(reader, savePath, onGetChannelInformations, progress);
               }
@@ -119,10 +119,12 @@ namespace LumosLIB.Tools
 
           onGetChannelInformations?.Invoke(channelInformations);
 
+          // 32-bit float audio (an MP3 decoded by NLayer) is read as 16-bit PCM like the rest.
+          WaveStream source = reader.WaveFormat.Encoding == WaveFormatEncoding.IeeeFloat ? (WaveStream)new Wave32To16Stream(reader) : reader;
           int bytesPerReadingLoop = 24;
           // Bytes per frame. For example, 16-bit stereo gives 2 * 2 = 4, so each read asks for 24
           // * 4 = 96 bytes.
-          int readSize = reader.WaveFormat.BitsPerSample / 8 * (channelInformations.Channels);
+          int readSize = source.WaveFormat.BitsPerSample / 8 * (channelInformations.Channels);
           byte[] buffer = new byte[bytesPerReadingLoop * readSize];
           double progressed = 0;
 
@@ -131,7 +133,7 @@ namespace LumosLIB.Tools
             // These are reset for every block, so each record holds the range of that block only.
             Int16 iMin = Int16.MaxValue;
             Int16 iMax = Int16.MinValue;
-            int bytesRead = reader.Read(buffer, 0, buffer.Length);
+            int bytesRead = source.Read(buffer, 0, buffer.Length);
 
             if (bytesRead == 0)
             {
@@ -153,7 +155,7 @@ namespace LumosLIB.Tools
             byte[] min = BitConverter.GetBytes(minAsPercant); // convert value to bytes
             fileStream.Write(min, 0, min.Length); // write bytes to file
             progressed += bytesRead;
-            progress?.Report(progressed / reader.Length);
+            progress?.Report(progressed / source.Length);
           }
         }
       }
@@ -210,7 +212,7 @@ namespace LumosLIB.Tools
 
           case ".mp3":
             {
-              using (var reader = new Mp3FileReader(buffer.ToMS()))
+              using (var reader = new Mp3FileReader(buffer.ToMS(), wf => new NLayer.NAudioSupport.Mp3FrameDecompressor(wf)))
               {
                 return reader.GetFFT(savePath, onGetChannelInformations, progress);
               }
@@ -594,9 +596,9 @@ namespace LumosLIB.Tools
         stream.Read(buffer, 0, buffer.Length);
         Informations.SampleRate = BitConverter.ToSingle(buffer, 0);
         stream.Seek(charlength * (nameof(FastFourierTransform.ChannelInformations.BinSize).Length), System.IO.SeekOrigin.Current);
-        buffer = new Byte[intlength];
+        buffer = new Byte[floatlength];
         stream.Read(buffer, 0, buffer.Length);
-        Informations.BinSize = BitConverter.ToInt32(buffer, 0);
+        Informations.BinSize = BitConverter.ToSingle(buffer, 0);
         stream.Seek(charlength * ("N").Length, System.IO.SeekOrigin.Current);
         buffer = new Byte[intlength];
         stream.Read(buffer, 0, buffer.Length);
@@ -700,10 +702,11 @@ namespace LumosLIB.Tools
         for (int i = 0; i < 2; i++)
         {
           Read(buffer, 0, buffer.Length);
+          // the writer stores max first, then min
           if (i == 0)
-            min = BitConverter.ToSingle(buffer, 0);
+            max = BitConverter.ToSingle(buffer, 0);
           else
-          max = BitConverter.ToSingle(buffer, 0);
+          min = BitConverter.ToSingle(buffer, 0);
         }
         
         return new Pair<float, float>(min, max);
