@@ -1,12 +1,14 @@
 namespace LumosLIB.Kernel
 {
-    // first form, written for issue 7; the owning area completes it
+    // first form, written for issue 4; the owning area completes it
     /// <summary>
-    /// The kind of change a changed list reports.
+    /// How a list changed: items were added, removed or replaced, or the list was cleared.
     /// </summary>
     public enum EListChangeType
     {
         ADD,
-        REMOVE
+        REMOVE,
+        REPLACE,
+        CLEAR
     }
 }
