@@ -61,7 +61,7 @@ namespace org.symefen.lumos.Kernel.Audio
         {
             byte[] sound = rm.loadResource(EResourceDataType.SOUND, data.Name);
             string extension = Path.GetExtension(data.Name);
-            string dir = rm.getTempResourceFilepath();
+            string dir = Path.GetDirectoryName(rm.getTempResourceFilepath());
             TimeSpan duration = TimeSpan.Zero;
             string wavePath = sound.GetWAVE(extension, Path.Combine(dir, "WAVE"), ci => duration = ci.Duration);
             string fftPath = sound.GetFFT(extension, Path.Combine(dir, "FFT"));
