@@ -32,16 +32,11 @@ namespace LumosLIB.Kernel.Scene.Fanning
         {
             var cast = Values.Select(c =>
             {
-                // Lower and upper bounds are tested in turn. A position below on one axis and
-                // above on the other only gets its low side fixed. With lb (0,0), hb (100,100) and
-                // c (-5,120), the result is (0,120).
-                if (c.Pan < lb.Pan || c.Tilt < lb.Tilt)
+                // Each axis is clamped to both bounds. With lb (0,0), hb (100,100) and
+                // c (-5,120), the result is (0,100).
+                if (c.Pan < lb.Pan || c.Tilt < lb.Tilt || c.Pan > hb.Pan || c.Tilt > hb.Tilt)
                 {
-                    return new Position(Math.Max(c.Pan, lb.Pan), Math.Max(c.Tilt, lb.Tilt));
-                }
-                if (c.Pan > hb.Pan || c.Tilt > hb.Tilt)
-                {
-                    return new Position(Math.Min(c.Pan, hb.Pan), Math.Min(c.Tilt, hb.Tilt));
+                    return new Position(Math.Min(Math.Max(c.Pan, lb.Pan), hb.Pan), Math.Min(Math.Max(c.Tilt, lb.Tilt), hb.Tilt));
                 }
 
                 return c;

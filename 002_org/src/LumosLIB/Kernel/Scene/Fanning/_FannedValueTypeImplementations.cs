@@ -30,9 +30,10 @@ namespace LumosLIB.Kernel.Scene.Fanning {
         public override bool? isInRange(object lb, object hb) {
             // Both bounds go through the same conversion as the values, so callers may pass
             // doubles or strings; input that cannot be converted throws ArgumentException. No
-            // context is passed, so no format provider is used for parsing here.
-            lb = convertToRaw(lb, null);
-            hb = convertToRaw(hb, null);
+            // context is passed, so no format provider is used for parsing here. A null bound
+            // stays null and is ignored.
+            if (lb != null) lb = convertToRaw(lb, null);
+            if (hb != null) hb = convertToRaw(hb, null);
             return base.isInRange(lb, hb);
         }
 
@@ -120,9 +121,9 @@ namespace LumosLIB.Kernel.Scene.Fanning {
 
         public override bool? isInRange(object lb, object hb) {
             // Bounds are converted like values; a bound that cannot be converted throws rather
-            // than returning null.
-            lb = convertToStrobe(lb, null);
-            hb = convertToStrobe(hb, null);
+            // than returning null. A null bound stays null and is ignored.
+            if (lb != null) lb = convertToStrobe(lb, null);
+            if (hb != null) hb = convertToStrobe(hb, null);
             return base.isInRange(lb, hb);
         }
 
@@ -329,9 +330,9 @@ namespace LumosLIB.Kernel.Scene.Fanning {
 
         public override bool? isInRange(object lb, object hb) {
             // Bounds are converted without a context, so text bounds are parsed with no format
-            // provider.
-            lb = convertToLumosDouble(lb, null);
-            hb = convertToLumosDouble(hb, null);
+            // provider. A null bound stays null and is ignored.
+            if (lb != null) lb = convertToLumosDouble(lb, null);
+            if (hb != null) hb = convertToLumosDouble(hb, null);
             return base.isInRange(lb, hb);
         }
 

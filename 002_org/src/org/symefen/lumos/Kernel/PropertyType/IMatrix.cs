@@ -1,5 +1,4 @@
 using System.Drawing;
-using org.symefen.lumos.Kernel.Parser;
 using org.symefen.lumos.Kernel.Resource;
 
 namespace org.symefen.lumos.Kernel.PropertyType {

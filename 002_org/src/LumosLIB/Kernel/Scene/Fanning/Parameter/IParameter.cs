@@ -1,0 +1,9 @@
+namespace LumosLIB.Kernel.Scene.Fanning.Parameter
+{
+    /// <summary>
+    /// An instance of a fanning parameter, created by its IParameterHandler.
+    /// </summary>
+    public interface IParameter
+    {
+    }
+}
