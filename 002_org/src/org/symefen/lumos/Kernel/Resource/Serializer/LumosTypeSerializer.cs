@@ -50,7 +50,7 @@ namespace org.symefen.lumos.Kernel.Resource.Serializer {
 				types.Add(typeof(DevicePatching));
 				types.Add(typeof(ObjectContainerWrapper));
 				types.Add(typeof(IDWrapper));
-				types.Add(typeof(Timecode));
+				types.Add(typeof(TimeCode.Timecode));
 				types.Add(typeof(LumosBoolean));
 				types.Add(typeof(DeviceColor));
 				types.Add(typeof(ProjectToDo));
@@ -97,8 +97,8 @@ namespace org.symefen.lumos.Kernel.Resource.Serializer {
 				return serializeObjectContainerWrapper((ObjectContainerWrapper)o);
 			} else if (o is IDWrapper) {
 				return serializeIDWrapper((IDWrapper)o);
-			} else if (o is Timecode) {
-				return serializeTimecode((Timecode)o);
+			} else if (o is TimeCode.Timecode) {
+				return serializeTimecode((TimeCode.Timecode)o);
 			} else if (o is LumosBoolean) {
 				return serializeLumosBoolean((LumosBoolean)o);
 			} else if (o is DeviceColor) {
@@ -437,7 +437,7 @@ namespace org.symefen.lumos.Kernel.Resource.Serializer {
 			return new IDWrapper(item.getValue<string>("ID"), item.getValue<string>("Name"));
 		}
 
-		private ManagedTreeItem serializeTimecode(Timecode tc) {
+		private ManagedTreeItem serializeTimecode(TimeCode.Timecode tc) {
 			var item = new ManagedTreeItem("SerializedTimecode");
 			item.setValue("Hour", tc.Hour);
 			item.setValue("Minute", tc.Minute);
@@ -456,7 +456,7 @@ namespace org.symefen.lumos.Kernel.Resource.Serializer {
 			if (!item.hasValue<byte>("Frame")) throw Throw("Frame", "Timecode");
 			if (!item.hasValue<ETimecodeFormat>("Format")) throw Throw("Format", "Timecode");
 			if (!item.hasValue<bool>("Backward")) throw Throw("Backward", "Timecode");
-			return new Timecode(item.getValue<byte>("Hour"), item.getValue<byte>("Minute"), item.getValue<byte>("Second"), item.getValue<byte>("Frame"), item.getValue<ETimecodeFormat>("Format"), item.getValue<bool>("Backward"));
+			return new TimeCode.Timecode(item.getValue<byte>("Hour"), item.getValue<byte>("Minute"), item.getValue<byte>("Second"), item.getValue<byte>("Frame"), item.getValue<ETimecodeFormat>("Format"), item.getValue<bool>("Backward"));
 		}
 
 		private ManagedTreeItem serializeLumosBoolean(LumosBoolean b) {
