@@ -306,10 +306,8 @@ namespace org.symefen.lumos.Kernel.Resource {
 			registerResourceSerializer(new LumosTypeSerializer());
 #endif
 			registerResourceSerializer(new FTDISerializer());
-#if LUMOS_VALUE_SERIALIZERS
 			registerResourceSerializer(new IEnumObjectSerializer());
 			registerResourceSerializer(new ILumosValueSerializer());
-#endif
 
 
 			//iterate over all ResourceBundles and register them
