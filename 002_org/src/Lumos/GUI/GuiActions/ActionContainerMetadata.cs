@@ -1,6 +1,5 @@
 using System;
 using LumosLIB.Kernel;
-using org.symefen.lumos.Kernel.Recording.GraphRecorder;
 
 namespace Lumos.GUI.GuiActions
 {

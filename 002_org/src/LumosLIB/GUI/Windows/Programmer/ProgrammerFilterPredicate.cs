@@ -93,8 +93,6 @@ namespace LumosLIB.GUI.Windows.Programmer
 
                 if (v.DeviceID != null)
                 {
-                    // The device branch checks DevicePropertyID but then removes PropertyID from
-                    // the remaining set.
                     if (copyOfDeviceIDs.Contains(v.DeviceID) && copyOfPropertyIDs.Contains(v.DevicePropertyID))
                     {
                         var f = new ProgrammerFilterPredicate(SessionName, v.DeviceID.ToEnumerable(), null, v.DevicePropertyID.ToEnumerable());
@@ -102,7 +100,7 @@ namespace LumosLIB.GUI.Windows.Programmer
                         yield return f;
 
                         copyOfDeviceIDs.Remove(v.DeviceID);
-                        copyOfPropertyIDs.Remove(v.PropertyID);
+                        copyOfPropertyIDs.Remove(v.DevicePropertyID);
                     }
                 }
 

@@ -244,7 +244,7 @@ namespace LumosLIB.GUI.Windows.ProjectExplorer
 			if (node == null) throw new ArgumentNullException("node");
 			// Refuses to add an item to itself. Empty IDs are refused because Equals, GetHashCode
 			// and the ID lookups all depend on the ID.
-			if (node.EqualsReferential(this)) return false;
+			if (LumosTools.EqualsReferential(node, this)) return false;
 			if (String.IsNullOrEmpty(node.ID))
 			{
 				log.Warn("Not adding Node of Type {0} with empty ID!", node.GetType());

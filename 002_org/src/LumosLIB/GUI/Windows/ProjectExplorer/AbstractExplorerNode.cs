@@ -312,10 +312,8 @@ namespace LumosLIB.GUI.Windows.ProjectExplorer
 								AddRecursive(ID, sn);
 							}
 						}
-						// A saved child's subtree is applied only if its stored ID matches the
-						// node that was found.
-						foreach (var c in child.Children)
-							if (c.hasValue<string>("ID") && Equals(c.getValue<string>("ID"), sn.ID)) sn.loadFromManagedTree(c, sorting);
+						// The saved child record holds the found node's own Index and subtree.
+						sn.loadFromManagedTree(child, sorting);
 					}
 				}
 			}

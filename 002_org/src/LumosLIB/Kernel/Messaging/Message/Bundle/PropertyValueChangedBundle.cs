@@ -1,7 +1,3 @@
-using LumosLIB.Kernel.DataNode;
-using LumosLIB.Kernel.Fixture;
-using LumosLIB.Kernel.Messaging.Message.Event;
-using org.symefen.lumos.Kernel.Messaging.Message.Impl;
 
 namespace LumosLIB.Kernel.Messaging.Message.Bundle
 {

@@ -228,7 +228,7 @@ namespace org.symefen.lumos.Kernel.Electricity
 
                 // Once the ring has wrapped, the oldest sample at the pointer is taken out of the
                 // sum before it is overwritten.
-                if (avgPointer > 0 || avgBufferFull)
+                if (avgBufferFull)
                     avgSum -= avgBuffer[avgPointer];
 
                 avgBuffer[avgPointer] = value;

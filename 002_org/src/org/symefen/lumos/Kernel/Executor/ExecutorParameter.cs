@@ -2,8 +2,6 @@ using LumosLIB.Tools.I18n;
 namespace org.symefen.lumos.Kernel.Executor
 {
     using System;
-    using LumosLIB.Cues;
-    using LumosLIB.Persistence;
     using LumosLIB.Tools;
 
     /// <summary>

@@ -6,7 +6,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using org.symefen.lumos.Kernel.DeviceProperties;
-using org.symefen.lumos.Resources.I18n;
 using org.symefen.lumos.Kernel.Main;
 using LumosLIB.Kernel;
 using LumosLIB.Tools;

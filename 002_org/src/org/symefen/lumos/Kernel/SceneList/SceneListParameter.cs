@@ -1,5 +1,4 @@
 using System;
-using org.symefen.lumos.Resources.I18n;
 using LumosLIB.Kernel;
 using LumosLIB.Tools.I18n;
 
@@ -160,7 +159,7 @@ namespace org.symefen.lumos.Kernel.SceneList
 		/// null; omitted options pass EGenericParameterOptions.DEFAULT.
 		/// </summary>
 		public SceneListParameter(string name, string displayName, Type paraType)
-			: this(name, displayName, paraType, null)
+			: this(name, displayName, paraType, (object[])null)
 		{
 		}
 

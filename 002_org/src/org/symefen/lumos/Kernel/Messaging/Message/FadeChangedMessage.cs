@@ -1,4 +1,5 @@
 using System;
+using LumosLIB.Tools;
 using org.symefen.lumos.Kernel.Time;
 
 namespace org.symefen.lumos.Kernel.Messaging.Message

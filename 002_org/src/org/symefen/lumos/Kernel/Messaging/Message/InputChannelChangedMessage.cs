@@ -19,7 +19,7 @@ namespace org.symefen.lumos.Kernel.Messaging.Message {
 			// any names it switches to INCLUDE.
 			if( destSessions != null && destSessions.Length > 0 ) {
 				foreach( var i in destSessions ) {
-					this.AddSessionName( i );
+					this.AddSessionNames( i );
 				}
 				this.TransportType = EMessageTransportType.INCLUDE;
 			}

@@ -17,7 +17,7 @@ namespace org.symefen.lumos.Kernel.Messaging.Message
         {
             ID = layerChannelId;
             Register = register;
-            AddSessionName(layerChannelId.ParentLayer.SessionName);
+            AddSessionNames(layerChannelId.ParentLayer.SessionName);
             TransportType = EMessageTransportType.INCLUDE;
         }
 

@@ -1,0 +1,9 @@
+namespace LumosLIB.GUI.Windows.ProjectExplorer
+{
+	/// <summary>
+	/// A node property that changed (NodePropertyChanged).
+	/// </summary>
+	public enum ENodeChangedProperty
+	{
+	}
+}

@@ -1,0 +1,11 @@
+namespace LumosLIB.GUI.Windows.ProjectExplorer
+{
+	/// <summary>
+	/// Whether an item shows its own properties.
+	/// </summary>
+	public enum EPropertiesMode
+	{
+		NONE,
+		OWN_PROPERTIES
+	}
+}

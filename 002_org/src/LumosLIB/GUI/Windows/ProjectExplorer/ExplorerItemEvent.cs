@@ -1,0 +1,4 @@
+namespace LumosLIB.GUI.Windows.ProjectExplorer
+{
+	public delegate void ExplorerItemEvent(IProjectExplorerItem item);
+}
