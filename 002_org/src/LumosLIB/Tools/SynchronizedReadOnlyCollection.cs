@@ -1,24 +1,30 @@
-// first form, written for issue 10; the owning area completes it
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
 namespace LumosLIB.Tools
 {
     /// <summary>
-    /// Read-only copy of a list, taken under the list's lock; name says which list it came from.
+    /// A read-only snapshot of a list, taken while holding the list's lock, so it can be enumerated
+    /// while other threads change the list. The name tells in logs which list it was taken from.
     /// </summary>
     public class SynchronizedReadOnlyCollection<T> : ReadOnlyCollection<T>
     {
-        public readonly string Name;
+        private readonly string name;
 
-        public SynchronizedReadOnlyCollection(List<T> list, string name) : base(Copy(list))
+        public SynchronizedReadOnlyCollection(List<T> list, string name) : base(Snapshot(list))
         {
-            Name = name;
+            this.name = name;
         }
 
-        private static List<T> Copy(List<T> list)
+        private static List<T> Snapshot(List<T> list)
         {
-            lock (list) return new List<T>(list);
+            lock (list)
+                return new List<T>(list);
+        }
+
+        public override string ToString()
+        {
+            return name + " [" + Count + "]";
         }
     }
 }
