@@ -37,6 +37,14 @@ namespace LumosLIB.GUI.Windows.ProjectExplorer
 
 		public override string DisplayName { get; set; }
 
+		/// <summary>
+		/// A directory takes what the item it sits in would take.
+		/// </summary>
+		public override bool CanDrop(params IProjectExplorerNode[] nodes)
+		{
+			return InTree && Parent.CanDrop(nodes);
+		}
+
 		public override void saveToManagedTree(ManagedTreeItem item)
 		{
 			item.setValue("NodeType", "DirectoryNode");

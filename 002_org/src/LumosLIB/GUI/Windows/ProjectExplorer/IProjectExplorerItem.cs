@@ -20,6 +20,7 @@ namespace LumosLIB.GUI.Windows.ProjectExplorer
 		bool AddRecursive(String parentID, IProjectExplorerNode node);
 		bool RemoveRecursive(String nodeID);
 		IProjectExplorerNode FindRecursive(String id);
+		bool CanDrop(params IProjectExplorerNode[] nodes);
 
 		event ExplorerNodeEvent NodeAdded;
 		event ExplorerNodeEvent NodeRemoved;
