@@ -30,7 +30,7 @@ namespace Kernel.Tests.Show
                 { new EntryContainerChangedMessage("c1", EntryContainerChangedMessage.EChangeType.ENTRY_ADDED, new[] { 0, 1 }, new[] { "a", "b" }), "c1#ENTRY_ADDED#a#b" },
                 { new PropertyChangedMessage("fqn", "Name", 1), "fqn#Name" },
                 { new ParameterChangedMessage("fqn", "Name", "Speed", 1), "fqn#Parameter#Speed#Speed" },
-                { new CollectionPropertyChangedMessage("fqn", "Items", EListChangeType.MOVED, new[] { "x" }, new[] { 3 }, new int?[] { 1 }), "fqn#Items#MOVED#x" },
+                { new CollectionPropertyChangedMessage("fqn", "Items", EListChangeType.REPLACE, new[] { "x" }, new[] { 3 }, new int?[] { 1 }), "fqn#Items#REPLACE#x" },
                 { new PropertyObjectDisposedMessage("fqn"), "fqn" },
                 { new SettingChangedMessage(ESettingsType.PROJECT, "Prop", 1, true), "PROJECT#Prop" },
                 { new DMXValuesChangeMessage(new[] { 1, 2 }, new byte[] { 10, 20 }, null), "1#2" },

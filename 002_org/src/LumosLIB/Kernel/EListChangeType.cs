@@ -1,14 +1,13 @@
 namespace LumosLIB.Kernel
 {
     /// <summary>
-    /// How a collection changed; the change records carry the item ids, their indexes and, for a
-    /// move, the source indexes.
+    /// How a list changed: items were added, removed or replaced, or the list was cleared.
     /// </summary>
     public enum EListChangeType
     {
-        ADDED,
-        REMOVED,
-        MOVED,
-        CLEARED
+        ADD,
+        REMOVE,
+        REPLACE,
+        CLEAR
     }
 }

@@ -252,7 +252,7 @@ namespace org.symefen.lumos.Kernel.Monitoring
             }
             // Keeps stored data of modules not registered in this run, so their values survive
             // until they register again.
-            res.AddChildren((loadedModulesFile?.ManagedData?.Children).NullToEmpty().Where(c => !stored.Contains(c.Name)));
+            res.AddChildren((loadedModulesFile?.ManagedData?.Children).NullToEmpty().Where(c => !stored.Contains(c.Name)).Select(c => c.Clone()));
             ResourceManager.saveResource(EResourceType.APPLICATION, new LumosResource(STATISTIC_FILE.Name, res));
         }
 
