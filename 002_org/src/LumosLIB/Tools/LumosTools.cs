@@ -151,9 +151,8 @@ namespace LumosLIB.Tools
 		}
 
 		/// <summary>
-		/// The enumerator is already positioned on the first element; each chunk leaves it on the
-		/// next chunk's first element, which is why the caller's MoveNext is not called again after
-		/// a full chunk.
+		/// The enumerator is already positioned on the first element; each chunk leaves it on its
+		/// own last element, so the caller's MoveNext moves to the next chunk's first element.
 		/// </summary>
 		private static IEnumerable<String> Take(TextElementEnumerator enumerator, Int32 count)
 		{
@@ -161,8 +160,8 @@ namespace LumosLIB.Tools
 			while (i < count)
 			{
 				yield return (String)enumerator.Current;
-				if (!enumerator.MoveNext()) yield break;
 				++i;
+				if (i < count && !enumerator.MoveNext()) yield break;
 			}
 		}
 
@@ -1400,8 +1399,7 @@ namespace LumosLIB.Tools
 
 		/// <summary>
 		/// Fisher-Yates shuffle done in place on the given list, which is also returned; each index
-		/// is drawn from one byte, so Byte.MaxValue / n is 0 for n above 255 and the loop then
-		/// never ends.
+		/// is drawn from four random bytes, rejecting the values that would favour small indexes.
 		/// </summary>
 		public static IList<T> Shuffle<T>(this IList<T> list)
 		{
@@ -1409,10 +1407,10 @@ namespace LumosLIB.Tools
 			int n = list.Count;
 			while (n > 1)
 			{
-				byte[] box = new byte[1];
+				byte[] box = new byte[4];
 				do provider.GetBytes(box);
-				while (!(box[0] < n * (Byte.MaxValue / n)));
-				int k = (box[0] % n);
+				while (!(BitConverter.ToUInt32(box, 0) < (uint)n * (UInt32.MaxValue / (uint)n)));
+				int k = (int)(BitConverter.ToUInt32(box, 0) % (uint)n);
 				n--;
 				T value = list[k];
 				list[k] = list[n];
@@ -1583,9 +1581,9 @@ namespace LumosLIB.Tools
 				var dummy = string.Format("Strange Call to RuleOfThree {0}/{1}/{2}/{3}/{4}: {5}", input, inMax, inMin, outMax, outMin, stackTrace);
 				singleLog.Debug(dummy);
 				// Reached when the input range has zero width, where the ratio would divide by
-				// zero; this logs once through singleLog and returns inMin - input, not an
-				// output-range value.
-				return (inMax - inMin) - (input - inMin);
+				// zero; this logs once through singleLog and, like the clamping below, gives outMin
+				// up to the bound and outMax above it.
+				return input > inMin ? outMax : outMin;
 			}
 
 			// With TRIM, input outside the range is clamped to outMin or outMax. With EXCEPTION,
@@ -1877,11 +1875,10 @@ namespace LumosLIB.Tools
 
 		public static IEnumerable<uint> Range(uint start, uint count)
 		{
-			// The loop stops at start + count - 1, so it yields count - 1 values. Example:
-			// Range(5, 3) yields 5 and 6.
-			for (uint i = start; i < start + count - 1; i++)
+			// Yields count values. Example: Range(5, 3) yields 5, 6 and 7.
+			for (uint i = 0; i < count; i++)
 			{
-				yield return i;
+				yield return start + i;
 			}
 		}
 
@@ -2237,8 +2234,8 @@ namespace LumosLIB.Tools
 
 		public static bool IsPrimenumber(int n)
 		{
-			// Rejects any multiple of 2, 3, 5 or 7, so those primes themselves and 1 are not
-			// reported as prime; only inputs of 11 and above give correct answers.
+			// 2, 3, 5 and 7 are prime; any other multiple of them, and everything below 2, is not.
+			if (n < 11) return n == 2 || n == 3 || n == 5 || n == 7;
 			if (n % 2 == 0 || n % 3 == 0 || n % 5 == 0 || n % 7 == 0) return false;
 
 			var d = Math.Sqrt(n);
@@ -2390,9 +2387,9 @@ namespace LumosLIB.Tools
 
 		public static long ElapsedNanoSeconds(this Stopwatch watch)
 		{
-			// Scaling before dividing keeps precision but can overflow after long runs at high
-			// frequencies.
-			return watch.ElapsedTicks * 1000000000L / Stopwatch.Frequency;
+			// Whole seconds and the rest are scaled apart, so long runs do not overflow.
+			long ticks = watch.ElapsedTicks;
+			return ticks / Stopwatch.Frequency * 1000000000L + ticks % Stopwatch.Frequency * 1000000000L / Stopwatch.Frequency;
 		}
 
 		public static long ElapsedMicroSeconds(this Stopwatch watch)
@@ -2474,13 +2471,13 @@ namespace LumosLIB.Tools
 			if (count == 0) return new T[0];
 
 			List<T> aInput = input.ToListIfRequired(EToCollectionBehaviour.THROW);
+			if (aInput.Count == 0) throw new ArgumentException("input is empty", "input");
 			// A count equal to the input size just copies; otherwise the input is repeated
 			// cyclically. Example: [a,b] to 5 gives a,b,a,b,a.
 			if (aInput.Count == count) return aInput.ToArray();
 
 			List<T> output = new List<T>(count);
 
-			// An empty input never grows the output, so the loop never ends.
 			do
 			{
 				int rest = count - output.Count;
@@ -2506,12 +2503,13 @@ namespace LumosLIB.Tools
 
 			List<T> output = new List<T>(count);
 			output.AddRange(input.Take(count));
+			if (output.Count == 0) throw new ArgumentException("input is empty", "input");
 
 			int shift = 2;
 			while (output.Count < count)
 			{
 				// Each pass doubles every shift-th item in place, with a wider spacing on every
-				// pass; an empty input never grows.
+				// pass.
 				for (int i = 0; i < output.Count && output.Count < count; i += shift)
 				{
 					output.Insert(i, output[i]);

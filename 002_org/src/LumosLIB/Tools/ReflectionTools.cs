@@ -441,9 +441,8 @@ namespace LumosLIB.Tools
             if (pis.Count > 0) return pis[0];
 
             List<FieldInfo> fis = new List<FieldInfo>();
-            // Only non-public instance fields are found by name; public fields give null here,
-            // which GetMemberValue and SetMemberValue turn into an exception.
-            fis.Add(obj.GetType().GetField(memberName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy));
+            // Public and non-public instance fields are found by name.
+            fis.Add(obj.GetType().GetField(memberName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.FlattenHierarchy));
             fis = fis.Where(i => i != null).ToList();
             if (fis.Count > 0) return fis[0];
 
