@@ -532,11 +532,12 @@ namespace LumosLIB.Tools
                         if (maxXY > 0)
                         {
                             // Outer frame ratio 0 and innermost ratio 1, with arguments clr_2,
-                            // clr_1. A matrix whose smaller side is 1 or 2 gets clr_2 everywhere.
+                            // clr_1. A matrix whose smaller side is 1 or 2 is all outer frame and
+                            // gets clr_1 everywhere.
                             color = ColorTools.Blend(clr_2, clr_1, (double)row_col / (maxXY));
                         }
                         else
-                            color = clr_2;
+                            color = clr_1;
 
                         for (int row = row_col; row < m.Rows - row_col; row++)
                         {
@@ -691,11 +692,11 @@ namespace LumosLIB.Tools
                         if (maxPoint > 0)
                         {
                             // Ratio from 0 at the first point to 1 at the last, with colours
-                            // passed as clr_2, clr_1; a single point takes clr_2.
+                            // passed as clr_2, clr_1; a single point takes the start colour clr_1.
                             color = ColorTools.Blend(clr_2, clr_1, (double)pointIndex / maxPoint);
                         }
                         else
-                            color = clr_2;
+                            color = clr_1;
 
                         rad[point] = color;
                         pointIndex++;
