@@ -4,8 +4,8 @@ namespace LumosLIB.Properties
 {
     /// <summary>
     /// The library's embedded resources: the vendor colour lists (CSV lines "id;colour;name", the
-    /// colour as "b;g;r" or "#bbggrr"), read from the files beside this one that Kernel.csproj
-    /// embeds under their own names.
+    /// colour as "#bbggrr" or a colour name), read from the files beside this one that
+    /// Kernel.csproj embeds under their own names.
     /// </summary>
     internal static class Resources
     {
