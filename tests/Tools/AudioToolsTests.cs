@@ -9,8 +9,8 @@ using Xunit;
 namespace Kernel.Tests.Tools
 {
     /// <summary>
-    /// The audio files are made here: a WAV with a 440 Hz tone and an MP3 of silent MPEG-1 Layer III
-    /// frames carrying an ID3v1 tag.
+    /// The audio files are made here: a WAV with a 440 Hz tone and an MP3 of hand-made MPEG-1 Layer
+    /// III frames (one spectral line, about 785 Hz) carrying an ID3v1 tag.
     /// </summary>
     public class AudioToolsTests : IDisposable
     {
@@ -42,8 +42,9 @@ namespace Kernel.Tests.Tools
         }
 
         /// <summary>
-        /// 40 frames (MPEG-1 Layer III, 128 kbit/s, 44.1 kHz, stereo, no CRC) whose side information
-        /// and main data are all zero, which decodes to silence; then an ID3v1 tag.
+        /// 40 frames (MPEG-1 Layer III, 128 kbit/s, 44.1 kHz, mono, no CRC). Each granule holds no
+        /// scale factors and, in the count1 region, five zero quadruples ("1") and the quadruple
+        /// 1,0,0,0 ("0111", sign bit 0): spectral line 20 only. Then an ID3v1 tag.
         /// </summary>
         internal static byte[] MakeMp3(string title, string artist)
         {
@@ -51,7 +52,27 @@ namespace Kernel.Tests.Tools
             for (int f = 0; f < 40; f++)
             {
                 var frame = new byte[144 * 128000 / 44100];
-                frame[0] = 0xFF; frame[1] = 0xFB; frame[2] = 0x90; frame[3] = 0x00;
+                frame[0] = 0xFF; frame[1] = 0xFB; frame[2] = 0x90; frame[3] = 0xC0;
+                int pos = 32;
+                Action<int, int> bits = (v, n) =>
+                {
+                    for (int i = n - 1; i >= 0; i--, pos++)
+                        if (((v >> i) & 1) != 0) frame[pos >> 3] |= (byte)(0x80 >> (pos & 7));
+                };
+                bits(0, 9 + 5 + 4); // main_data_begin, private bits, scfsi
+                for (int gr = 0; gr < 2; gr++)
+                {
+                    bits(10, 12); // part2_3_length
+                    bits(0, 9); // big_values
+                    bits(200, 8); // global_gain
+                    bits(0, 4 + 1 + 15 + 4 + 3 + 3); // scalefac_compress ... count1table_select
+                }
+                for (int gr = 0; gr < 2; gr++)
+                {
+                    bits(0x1F, 5);
+                    bits(0x7, 4);
+                    bits(0, 1);
+                }
                 ms.Write(frame, 0, frame.Length);
             }
             var tag = new byte[128];
@@ -97,16 +118,20 @@ namespace Kernel.Tests.Tools
             {
                 Assert.Equal(44100f, wave.Informations.SampleRate);
                 Assert.Equal(44100f / FastFourierTransform.N, wave.Informations.BinSize);
-                Assert.True(wave.Bins > 1800);
+                Assert.True(wave.Bins > 900);
                 var p = wave.ReadBin(wave.Bins / 2);
-                Assert.Equal(0.5, p.Left, 3);
-                Assert.Equal(0.5, p.Right, 3);
+                Assert.True(p.Left < 0.5 && p.Right > 0.5);
+                // the decoded float samples (peak about 0.19) are read as 16-bit PCM, not as raw bytes
+                Assert.All(Enumerable.Range(0, wave.Bins).Select(wave.ReadBin), b => Assert.True(b.Left > 0.35 && b.Right < 0.65));
             }
             using (var fft = new AudioTools.FFTReader(mp3.GetFFT(".mp3", dir)))
             {
                 Assert.Equal(44100f, fft.Informations.SampleRate);
                 Assert.Equal(44100f / FastFourierTransform.N, fft.Informations.BinSize);
                 Assert.True(fft.Bins > 0);
+                float[] spectrum = fft.ReadBin(fft.Bins / 2);
+                int peak = Array.IndexOf(spectrum, spectrum.Max());
+                Assert.InRange(peak * fft.Informations.BinSize, 700, 870);
             }
             Assert.Equal(2, Directory.GetFiles(dir).Length);
         }
