@@ -121,7 +121,9 @@ namespace org.symefen.lumos.Kernel.Input
         {
             lock (_channelMetas)
             {
-                if (parent == null)
+                // Metadata the layer already offers for this channel is kept, not added twice.
+                if ((parent == null ? (IEnumerable<InputChannelMetadata>)_channelMetas : parent.Childs).Any(c => c.ID.Equals(channel.ID))) { }
+                else if (parent == null)
                     _channelMetas.Add(channel.Metadata);
                 else
                     parent.AddChild(channel.Metadata);
