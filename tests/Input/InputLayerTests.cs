@@ -165,6 +165,39 @@ namespace Kernel.Tests.Input
         }
 
         [Fact]
+        public void APendingLinkIsSavedOnceHoweverOftenTheKernelRestarts()
+        {
+            var layer = new FaderLayer("pending-layer");
+            var listener = new RecordingListener("pending-listener", EInputChannelType.RANGE);
+            try
+            {
+                using (new KernelRun())
+                {
+                    Manager.registerInputLayer(layer);
+                    Manager.registerInputListener(listener);
+                    Manager.requestChannel(layer.FaderMeta);
+                    Assert.True(Manager.linkInputToListener(listener.Root, Manager.getInputChannelByID(layer.FaderMeta.ID)));
+                }
+                Manager.deregisterInputLayer(layer);
+                // the layer never comes back: its link stays pending through these runs
+                using (new KernelRun()) { }
+                using (new KernelRun()) { }
+                using (new KernelRun())
+                {
+                    var saved = org.symefen.lumos.Kernel.Resource.ResourceManager.getInstance().loadResource(
+                        org.symefen.lumos.Kernel.Resource.EResourceAccess.READ, org.symefen.lumos.Kernel.Resource.EResourceType.APPLICATION,
+                        new org.symefen.lumos.Kernel.Resource.LumosResourceMetadata("InputLinks.xml", org.symefen.lumos.Kernel.Resource.ELumosResourceType.MANAGED_TREE));
+                    var link = Assert.Single(saved.ManagedData.GetChildren("ChannelLink"), c => c.getValue<InputID>("ParentLayerID").Equals(layer.ID));
+                    Assert.Single(link.GetChildren("Listener"));
+                }
+            }
+            finally
+            {
+                Manager.deregisterInputListener(listener);
+            }
+        }
+
+        [Fact]
         public void DmxInLayerValuesReachLinkedListener()
         {
             using (new KernelRun())

@@ -21,7 +21,7 @@ namespace org.symefen.lumos.Kernel.Input
         private readonly Dictionary<InputID, IInputListener> registeredInputListeners = new Dictionary<InputID, IInputListener>();
         private readonly Dictionary<InputChannelID, ChannelCallbackListBag> registeredCallbacks = new Dictionary<InputChannelID, ChannelCallbackListBag>();
 
-        private readonly Dictionary<InputChannelID, List<InputListenerMetadata>> preloadedLinks =
+        protected readonly Dictionary<InputChannelID, List<InputListenerMetadata>> preloadedLinks =
             new Dictionary<InputChannelID, List<InputListenerMetadata>>();
 
         private readonly Dictionary<InputChannelID, ChannelLearnBag> learnMetadatas = new Dictionary<InputChannelID, ChannelLearnBag>();

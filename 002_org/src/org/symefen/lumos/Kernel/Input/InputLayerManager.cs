@@ -66,8 +66,8 @@ namespace org.symefen.lumos.Kernel.Input
         }
 
         /// <summary>
-        /// The links are saved, then dropped, and learn mode ends; layers and listeners stay with
-        /// their owners.
+        /// The links are saved, then dropped with the pending ones (the next start loads them
+        /// again), and learn mode ends; layers and listeners stay with their owners.
         /// </summary>
         protected override void shutdownManager()
         {
@@ -77,6 +77,8 @@ namespace org.symefen.lumos.Kernel.Input
             ResourceManager.getInstance().saveResource(EResourceType.APPLICATION, res);
 
             removeAllInputsFromAllListeners();
+            lock (preloadedLinks)
+                preloadedLinks.Clear();
             releaseLearnCallback();
             base.shutdownManager();
         }
