@@ -33,6 +33,7 @@ namespace LumosLIB.Kernel.Input.Macroboard
 
         public IReadOnlyDictionary<string, IMacroBoard> Boards { get { return _boards.AsReadOnly(); } }
         private readonly Dictionary<string, IMacroBoard> _boards = new Dictionary<string, IMacroBoard>();
+        private readonly Dictionary<string, IMacroBoard> _boardsByDevicePath = new Dictionary<string, IMacroBoard>();
 
         protected virtual bool RunDMXDudeReceiver { get { return false; } }
 
@@ -71,11 +72,11 @@ namespace LumosLIB.Kernel.Input.Macroboard
                 {
                     // Devices already known by path are skipped, so a repeated device-change event
                     // does not open them twice.
-                    if (_boards.ContainsKey(device.DevicePath))
+                    if (_boardsByDevicePath.TryGetValue(device.DevicePath, out var known) && _boards.ContainsValue(known))
                         continue;
 
                     // Failures on any device stop the rest of this scan and are only logged.
-                    var deckHandle = StreamDeck.OpenDevice(device.DevicePath,true);
+                    var deckHandle = _boardsByDevicePath[device.DevicePath] = StreamDeck.OpenDevice(device.DevicePath,true);
                     this.loadMacroBoard(deckHandle);
 
                 }
@@ -120,7 +121,7 @@ namespace LumosLIB.Kernel.Input.Macroboard
                 if (serialNumber == null)
                     Thread.Sleep(100);
 
-                if (++attempt == 10)
+                if (serialNumber == null && ++attempt == 10)
                     return;
             }
 
@@ -215,11 +216,12 @@ namespace LumosLIB.Kernel.Input.Macroboard
         {
             base.initializeManager();
 
+            ManagementEventWatcher watcher = null;
             try
             {
                 // EventType 2 is device arrival, so boards are rescanned whenever a device is
                 // plugged in.
-                var watcher = new ManagementEventWatcher();
+                watcher = new ManagementEventWatcher();
                 var query = new WqlEventQuery("SELECT * FROM Win32_DeviceChangeEvent WHERE EventType = 2");
                 watcher.EventArrived += Watcher_EventArrived;
                 watcher.Query = query;
@@ -227,7 +229,9 @@ namespace LumosLIB.Kernel.Input.Macroboard
             }
             catch (Exception e)
             {
-                // Without WMI, hot-plugged Stream Decks are not picked up after start-up.
+                // Without WMI, hot-plugged Stream Decks are not picked up after start-up. The
+                // watcher's finalizer would throw as well (Mono) and end the process.
+                if (watcher != null) GC.SuppressFinalize(watcher);
                 log.Warn("Unable to start ManagementEventWatcher: {0}", e,  e.Message);
             }
 

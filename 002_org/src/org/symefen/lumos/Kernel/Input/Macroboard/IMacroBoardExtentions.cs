@@ -1,3 +1,5 @@
+using System.Runtime.CompilerServices;
+using System.Threading;
 using OpenMacroBoard.SDK;
 using org.symefen.DMXDude;
 using StreamDeckSharp;
@@ -6,13 +8,15 @@ namespace org.symefen.lumos.Kernel.Input.Macroboard
 {
     internal static class IMacroBoardExtentions
     {
+        private static readonly ConditionalWeakTable<IMacroBoard, string> otherSerials = new ConditionalWeakTable<IMacroBoard, string>();
+        private static int otherSerialCount = 12344;
+
         internal static string GetSerialNumber(this IMacroBoard iMacroBoard)
         {
-            // Boards of any other kind all get this same fixed serial number, so their sink IDs
-            // clash and the second registration throws AlreadyRegisteredException.
+            // Boards of any other kind get a serial number of their own, counted up from XYZW-12345.
             if (iMacroBoard is IStreamDeckBoard) return (iMacroBoard as IStreamDeckBoard).GetSerialNumber();
-            else if (iMacroBoard is DMXDude) return (iMacroBoard as DMXDude).ID;
-            else return "XYZW-12345";
+            else if (iMacroBoard is global::org.symefen.DMXDude.DMXDude) return (iMacroBoard as global::org.symefen.DMXDude.DMXDude).ID;
+            else return otherSerials.GetValue(iMacroBoard, b => "XYZW-" + Interlocked.Increment(ref otherSerialCount));
         }
     }
 }
