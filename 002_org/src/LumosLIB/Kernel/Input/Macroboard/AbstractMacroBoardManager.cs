@@ -2,7 +2,6 @@ using LumosLIB.Kernel.Input.Macroboard;
 using LumosLIB.Properties;
 using LumosLIB.Tools;
 using LumosLIB.Tools.I18n;
-using LumosLIB.Tools.ImageTools;
 using OpenMacroBoard.SDK;
 using org.symefen.DMXDude;
 using org.symefen.lumos.Kernel.Input.Macroboard;

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 
-namespace LumosLIB.Tools.ImageTools
+namespace LumosLIB.Tools
 {
     /// <summary>
     /// The frames of an animated GIF, each as a bitmap of its own; an image with no time frames
