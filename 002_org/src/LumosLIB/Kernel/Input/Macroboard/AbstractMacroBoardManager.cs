@@ -196,7 +196,7 @@ namespace LumosLIB.Kernel.Input.Macroboard
                             format.Alignment = StringAlignment.Center;
                             format.LineAlignment = StringAlignment.Center;
 
-                            g.Clear(Color.Black);
+                            g.Clear(System.Drawing.Color.Black);
                             g.DrawString($"{DummyT.@_("Button")}\r\n{row}.{col}", font, Brushes.White, new Rectangle(0, 0, deck.Keys[keyId].Width, deck.Keys[keyId].Height), format);
                         }
                     ));
