@@ -26,6 +26,14 @@ namespace Kernel.Tests.Fanning
             Assert.True(pos.isValid);
             Assert.Equal("0;10 < {pan}", pos.ToString());
 
+            var color = ColorFannedValue.FromOperatorAndValues("<>", new object[] { "hsv:0;1;1", "{color}" });
+            Assert.True(color.isValid);
+            Assert.Equal("hsv:0;1;1 <> {color}", color.ToString());
+            Assert.True(color.isInRange(null, null));
+            var colors = ColorFannedValue.FromOperatorAndValues(">", new object[] { "hsv:0;1;1", "hsv:300;1;1" });
+            Assert.Null(colors.isInRange(null, null)); // colours have no order
+            Assert.Equal("hsv:120;1;1 > hsv:60;1;1", colors.rotate(120).ToString());
+
             var scale = ScaleFannedValue.FromOperatorAndValues(">", new object[] { "1;1", "2;4" });
             Assert.True(scale.isInRange(new Scale(1, 1), new Scale(2, 4)));
             Assert.False(scale.isInRange(null, new Scale(2, 3)));
