@@ -62,7 +62,7 @@ namespace DMXLIB
         public bool Enabled
         {
             get { 
-                return (_enabled ?? false) && ((Options & EInterfaceOptions.NEEDS_AUTHENTICATION) == 0 || _authenticated); 
+                return (_enabled ?? false) && ((Options & EDMXInterfaceOptions.NEEDS_AUTHENTICATION) == 0 || _authenticated); 
             }
             set
             {
@@ -111,6 +111,8 @@ namespace DMXLIB
                 // Stored before the hooks run, so hooks already see the new state.
                 _outputEnabled[port] = state;
 
+                OnOutputStateChanged(port, state);
+
                 if (state)
                 {
                     OnOutputEnable(port);
@@ -130,8 +132,7 @@ namespace DMXLIB
         }
 
         /// <summary>
-        /// Mirrors SetOutputState. Here OnInputStateChanged runs before the enable or disable hook.
-        /// The output side has no such call, and OnOutputStateChanged is never called.
+        /// Mirrors SetOutputState: OnInputStateChanged runs before the enable or disable hook.
         /// </summary>
         public virtual void SetInputState(int port, bool state)
         {
@@ -235,9 +236,28 @@ namespace DMXLIB
             return _clientChallenge;
         }
 
-        public virtual EInterfaceOptions Options
+        public virtual EDMXInterfaceOptions Options
         {
-            get { return EInterfaceOptions.NONE; }
+            get { return EDMXInterfaceOptions.NONE; }
+        }
+
+        public ILog Logger { get; set; }
+
+        public virtual int HeartbeatMsInterval
+        {
+            get { return 0; }
+        }
+
+        public event EventHandler Heartbeat;
+
+        public virtual void PortComplete(int port)
+        {
+            //Ignore
+        }
+
+        public virtual void InterfaceComplete()
+        {
+            //Ignore
         }
 
         public virtual ESendMode SendMode
@@ -585,6 +605,14 @@ namespace DMXLIB
             if (InterfaceWorkingChanged != null)
             {
                 InterfaceWorkingChanged(this, new InterfaceWorkingChangedEventArgs(newState));
+            }
+        }
+
+        protected virtual void OnHeartbeat()
+        {
+            if (Heartbeat != null)
+            {
+                Heartbeat(this, EventArgs.Empty);
             }
         }
 

@@ -27,6 +27,7 @@ namespace DMXLIB
         [NonSerialized]
         public readonly object Handle;
         public string Icon;
+        public bool HasRDM { get; set; }
         private readonly WriteOnce<int?> _genericInstanceNr = new WriteOnce<int?>("GenericIntanceNr",false);
         
         public DMXInterfaceMetadata(string vendorId, string modelId, string serialNr, string vendor, string model, string description,
@@ -140,6 +141,30 @@ namespace DMXLIB
         public override string ToString()
         {
             return "DMXIM: ID " + InterfaceID;
+        }
+
+        /// <summary>
+        /// For example "Vendor Model (V#S#2)".
+        /// </summary>
+        public string ToDisplayString()
+        {
+            return Vendor + " " + Model + " (" + InterfaceID + ")";
+        }
+
+        /// <summary>
+        /// A copy with its own (unset) instance number, unless keepInstanceNumber.
+        /// </summary>
+        public DMXInterfaceMetadata Clone(bool keepInstanceNumber)
+        {
+            var ret = new DMXInterfaceMetadata(VendorID, ModelID, SerialNr, Vendor, Model, Description, PortMetadata,
+                OpenConfiguration, GenericInterface, Handle);
+            ret.Icon = Icon;
+            ret.HasRDM = HasRDM;
+            if (keepInstanceNumber && GenericInstanceNumber != null)
+            {
+                ret.GenericInstanceNumber = GenericInstanceNumber;
+            }
+            return ret;
         }
 
         /// <summary>

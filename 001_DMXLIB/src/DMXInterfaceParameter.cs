@@ -65,6 +65,15 @@ namespace DMXLIB
             }
         }
 
+        public bool IsStatic
+        {
+            get
+            {
+                return (Options & EDMXInterfaceParameterType.STATIC) ==
+                       EDMXInterfaceParameterType.STATIC;
+            }
+        }
+
         public string Description { get; set; }
         #endregion
     }

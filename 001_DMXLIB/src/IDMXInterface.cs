@@ -49,10 +49,37 @@ namespace DMXLIB
         /// </summary>
         byte[] Authenticate(byte[] processedInterfaceChallenge);
 
-        EInterfaceOptions Options
+        EDMXInterfaceOptions Options
         {
             get;
         }
+
+        ILog Logger
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// Longest time between two Heartbeat events while the interface works; only used with
+        /// the HEARTBEAT option, 0 means none.
+        /// </summary>
+        int HeartbeatMsInterval
+        {
+            get;
+        }
+
+        event EventHandler Heartbeat;
+
+        /// <summary>
+        /// Called after all changed values of one send cycle have been sent to the port.
+        /// </summary>
+        void PortComplete(int port);
+
+        /// <summary>
+        /// Called after a send cycle has been sent to all ports of the interface.
+        /// </summary>
+        void InterfaceComplete();
 
         ESendMode SendMode
         {
