@@ -36,7 +36,7 @@ namespace org.symefen.lumos.Kernel.Plugin
 
         #region DMX Interfaces
 
-        private readonly WriteOnce<RDMUID> _rdmUid = new WriteOnce<RDMUID>("RDMUID", true, default(RDMUID));
+        private readonly LumosLIB.Tools.WriteOnce<RDMUID> _rdmUid = new LumosLIB.Tools.WriteOnce<RDMUID>("RDMUID", true, default(RDMUID));
 
         private readonly Dictionary<string, FactoryTimeoutDecorator> interfaceFactorys =
             new Dictionary<string, FactoryTimeoutDecorator>();
@@ -252,6 +252,8 @@ namespace org.symefen.lumos.Kernel.Plugin
 
         private void loadRDMUID()
         {
+            // Set once per process; a restart of the manager keeps it.
+            if (_rdmUid.HasValue) return;
             bool create = true;
             var item = loadedResource?.ManagedData?.GetChild("RDMUID");
             if (item != null && item.hasValue<uint>("DeviceID"))
@@ -447,13 +449,20 @@ namespace org.symefen.lumos.Kernel.Plugin
                         FactoryTimeoutDecorator factory = interfaceFactorys[off.Metadata.VendorID];
                         try
                         {
+                            // The factory lists a generic interface by its base ID, without the
+                            // instance number; the instance keeps its saved number.
+                            string id = off.Metadata.GenericInterface
+                                ? DMXInterfaceMetadata.CreateID(off.Metadata.VendorID, off.Metadata.SerialNr)
+                                : interfaceId;
                             var meta =
                                 factory.Interfaces.NullToEmpty()
-                                    .FirstOrDefault(c => c.InterfaceID.Equals(interfaceId));
+                                    .FirstOrDefault(c => c.InterfaceID.Equals(id));
 
                             if (meta == null) return false;
 
-                            var container = CreateNewInterfaceInstance(meta);
+                            var container = CreateNewInterfaceInstance(
+                                off.Metadata.GenericInterface ? meta.Clone(false) : meta,
+                                off.Metadata.GenericInstanceNumber);
                             if (container != null)
                             {
                                 offlineInterfaces.Remove(interfaceId);
@@ -2164,6 +2173,34 @@ namespace org.symefen.lumos.Kernel.Plugin
 
         #region Internal Classes
 
+        /// <summary>
+        /// A saved interface whose factory does not list it (yet), with its settings.
+        /// </summary>
+        private class OfflineDMXInterfaceMetadata
+        {
+            public readonly DMXInterfaceMetadata Metadata;
+            public readonly Dictionary<int, OfflineDMXInterfacePortSettings> Outputs;
+            public readonly Dictionary<int, OfflineDMXInterfacePortSettings> Inputs;
+
+            public OfflineDMXInterfaceMetadata(DMXInterfaceMetadata metadata, bool enabled,
+                Dictionary<int, OfflineDMXInterfacePortSettings> outputs,
+                Dictionary<int, OfflineDMXInterfacePortSettings> inputs)
+            {
+                Metadata = metadata;
+                Enabled = enabled;
+                Outputs = outputs;
+                Inputs = inputs;
+            }
+
+            public bool Enabled { get; set; }
+        }
+
+        private class OfflineDMXInterfacePortSettings
+        {
+            public bool Enabled { get; set; }
+            public DMXAddress? Address { get; set; }
+        }
+
         private class DMXInterfaceBag : IValueSource
         {
             public event EventHandler<DMXInterfaceEnabledChangedEventArgs> DMXInterfaceEnabledChanged;
@@ -2375,14 +2412,14 @@ namespace org.symefen.lumos.Kernel.Plugin
             /// <summary>
             /// Runs the driver call on a worker task and waits at most INTERFACE_TIMEOUT (1500 ms).
             /// On timeout it returns TIMEOUT while the task may still finish later. The RDM state
-            /// follows only if the task ran to completion.
+            /// follows only if the enable succeeded.
             /// </summary>
             public EEnableResult SetEnabled(bool state, bool byHeartbeatRestart = false)
             {
                 Stopwatch sw = Stopwatch.StartNew();
                 Task<EEnableResult> t = Task.Run(() => SetEnabledInternal(state, byHeartbeatRestart));
                 t.ContinueWith(x => LogTime(sw, "SetEnabled", state));
-                t.ContinueWith(x => SetRDMEnabledInternal(state), TaskContinuationOptions.OnlyOnRanToCompletion);
+                t.ContinueWith(x => { if (x.Result == EEnableResult.OK) SetRDMEnabledInternal(state); }, TaskContinuationOptions.OnlyOnRanToCompletion);
                 if (t.Wait(INTERFACE_TIMEOUT))
                     return t.Result;
                 return EEnableResult.TIMEOUT;
@@ -2444,7 +2481,7 @@ namespace org.symefen.lumos.Kernel.Plugin
                 Stopwatch sw = Stopwatch.StartNew();
                 Task<EEnableResult> t = Task.Run(() => SetOutputStateInternal(port, state));
                 t.ContinueWith(x => LogTime(sw, "SetOutputState", port + ", " + state));
-                t.ContinueWith(x => SetPortRDMStateInternal(port, state), TaskContinuationOptions.OnlyOnRanToCompletion);
+                t.ContinueWith(x => { if (x.Result == EEnableResult.OK) SetPortRDMStateInternal(port, state); }, TaskContinuationOptions.OnlyOnRanToCompletion);
                 if (t.Wait(INTERFACE_TIMEOUT))
                     return t.Result;
                 return EEnableResult.TIMEOUT;
@@ -2572,7 +2609,7 @@ namespace org.symefen.lumos.Kernel.Plugin
 
             public bool DoReceiveValues(int port)
             {
-                return SendValues && GetInputState(port);
+                return SendValues && GetDMXInAddress(port) != null && GetInputState(port);
             }
 
             private int incrementErrorCounter(int port)
@@ -2606,7 +2643,7 @@ namespace org.symefen.lumos.Kernel.Plugin
             {
                 Stopwatch sw = Stopwatch.StartNew();
                 var t = Task.Run(() => Interface.SetParameter(parameter, value));
-                t.ContinueWith(x => LogTime(sw, "SetParameter", parameter + ", " + value.ObjectToString(LumosTools.EStringBehavior.NULL_STRING)));
+                t.ContinueWith(x => LogTime(sw, "SetParameter", parameter + ", " + LumosTools.ObjectToString(value, LumosTools.EStringBehavior.NULL_STRING)));
                 return t.Wait(INTERFACE_TIMEOUT) && t.Result;
             }
 
