@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net;
 using System.Runtime.CompilerServices;
 using LumosLIB.Kernel;
+using org.symefen.lumos.Kernel.AssemblyScan;
 using org.symefen.lumos.Kernel.Run;
 
 namespace org.symefen.lumos.Kernel.Main
@@ -55,6 +56,14 @@ namespace org.symefen.lumos.Kernel.Main
         public void Stop()
         {
             stopManager(false);
+        }
+
+        /// <summary>
+        /// Plug-in managers and services come from the assemblies the assembly manager loads.
+        /// </summary>
+        protected override void beforeManagerInitHook()
+        {
+            AssemblyManager.getInstance().registerAssemblyListener(this);
         }
     }
 }
