@@ -252,8 +252,6 @@ namespace org.symefen.lumos.Kernel.Plugin
 
         private void loadRDMUID()
         {
-            // Set once per process; a restart of the manager keeps it.
-            if (_rdmUid.HasValue) return;
             bool create = true;
             var item = loadedResource?.ManagedData?.GetChild("RDMUID");
             if (item != null && item.hasValue<uint>("DeviceID"))
