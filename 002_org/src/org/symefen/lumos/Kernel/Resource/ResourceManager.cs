@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using org.symefen.lumos.Kernel.AssemblyScan;
 using org.symefen.lumos.Kernel.Run;
 using static LumosLIB.Tools.I18n.Translatable;
 
@@ -38,6 +39,8 @@ namespace org.symefen.lumos.Kernel.Resource {
 
 		public void initialize() {
 			initializeManager();
+			// Conflict handlers come from the assemblies the assembly manager registers.
+			AssemblyManager.getInstance().registerAssemblyListener(this);
 			log.Info("Profile folder: {0}", fileAccess.getAppProfilePath());
 		}
 
