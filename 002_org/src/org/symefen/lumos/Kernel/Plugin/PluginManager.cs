@@ -42,7 +42,8 @@ namespace org.symefen.lumos.Kernel.Plugin
 
         public ReadOnlyCollection<Type> ManagerDependencies => new ReadOnlyCollection<Type>(new[]
         {
-            typeof(AssemblyManager), typeof(Resource.ResourceManager), typeof(Settings.SettingsManager)
+            typeof(AssemblyManager), typeof(Resource.ResourceManager), typeof(Settings.SettingsManager),
+            typeof(Input.v2.InputManager)
         });
 
         public void initialize()
@@ -52,9 +53,13 @@ namespace org.symefen.lumos.Kernel.Plugin
             loadOfflineInterfaces();
         }
 
+        /// <summary>
+        /// The DMX-in sources go with this manager; the next one registers its own.
+        /// </summary>
         public void shutdown()
         {
             shutdownManager();
+            InputManager?.UnregisterSources(InputManager.RegisteredSources.OfType<DMXInInputSource>().ToList());
             lock (instanceLock)
                 if (instance == this) instance = null;
         }
@@ -63,10 +68,7 @@ namespace org.symefen.lumos.Kernel.Plugin
 
         protected override ISettingsManager SettingsManager => Settings.SettingsManager.getInstance();
 
-        /// <summary>
-        /// Null until the kernel has an input manager.
-        /// </summary>
-        protected override IGUIInputManager InputManager => null;
+        protected override IGUIInputManager InputManager => Input.v2.InputManager.getInstance();
 
         /// <summary>
         /// The output universe last sent with SendDMXValues (index = channel).
