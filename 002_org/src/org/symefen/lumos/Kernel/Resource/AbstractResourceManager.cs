@@ -302,9 +302,7 @@ namespace org.symefen.lumos.Kernel.Resource {
 
 		protected override void initializeManager() {
 			//register serializers
-#if LUMOS_VALUE_SERIALIZERS // set once the serializers of the property value types are in the build
 			registerResourceSerializer(new LumosTypeSerializer());
-#endif
 			registerResourceSerializer(new FTDISerializer());
 			registerResourceSerializer(new IEnumObjectSerializer());
 			registerResourceSerializer(new ILumosValueSerializer());
