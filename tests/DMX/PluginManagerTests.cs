@@ -8,6 +8,7 @@ using System.Threading;
 using LumosLIB.Kernel;
 using org.symefen.lumos.Kernel.Devices;
 using org.symefen.lumos.Kernel.DMX;
+using org.symefen.lumos.Kernel.Input;
 using org.symefen.lumos.Kernel.Input.v2;
 using org.symefen.lumos.Kernel.Plugin;
 using org.symefen.lumos.Kernel.Settings;
@@ -157,6 +158,8 @@ namespace Kernel.Tests.DMX
                 PM.SendDMXValues(new UniverseEnumeratorFactory(u, Enumerable.Range(1, 512)));
                 Assert.Equal(u.Skip(1).Take(512), fullIn().Skip(513).Take(512));
                 Assert.Equal(new object[] { (double) u[8] }, produced);
+                var layer = (IDMXInputLayer) InputLayerManager.getInstance().getSpecialInputLayer(ESpecialInputLayerType.DMX_IN, null);
+                Assert.Equal(u[8] / 255.0, (double) layer.Channels[519].ChannelValue, 6);
 
                 // With its input address cleared the port writes nowhere (not from channel 1 on).
                 PM.SetDMXInAddress(id, 2, null);

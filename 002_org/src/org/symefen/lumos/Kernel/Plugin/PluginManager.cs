@@ -5,6 +5,7 @@ using System.Linq;
 using DMXLIB;
 using org.symefen.lumos.Kernel.AssemblyScan;
 using org.symefen.lumos.Kernel.DMX;
+using org.symefen.lumos.Kernel.Input;
 using org.symefen.lumos.Kernel.Input.v2;
 using org.symefen.lumos.Kernel.Resource;
 using org.symefen.lumos.Kernel.Run;
@@ -43,7 +44,7 @@ namespace org.symefen.lumos.Kernel.Plugin
         public ReadOnlyCollection<Type> ManagerDependencies => new ReadOnlyCollection<Type>(new[]
         {
             typeof(AssemblyManager), typeof(Resource.ResourceManager), typeof(Settings.SettingsManager),
-            typeof(Input.v2.InputManager)
+            typeof(Input.v2.InputManager), typeof(InputLayerManager)
         });
 
         public void initialize()
@@ -74,6 +75,17 @@ namespace org.symefen.lumos.Kernel.Plugin
         /// The output universe last sent with SendDMXValues (index = channel).
         /// </summary>
         protected override byte[] FullOutUniverse => _fullOutUniverse;
+
+        /// <summary>
+        /// DMX-in also feeds the DMX-In special input layer (as far as it has universes).
+        /// </summary>
+        protected override void OnDMXInChanged(int inaddress, byte[] values)
+        {
+            var layer = InputLayerManager.getInstance().getSpecialInputLayer(ESpecialInputLayerType.DMX_IN, null) as IDMXInputLayer;
+            if (layer == null) return;
+            for (int i = 0, a = inaddress - 1; i < values.Length; i++, a++)
+                layer.setDMXChannel(a / LumosDMXConstants.UNIVERSE_SIZE, a % LumosDMXConstants.UNIVERSE_SIZE, values[i]);
+        }
 
         public new void SendDMXValues(UniverseEnumeratorFactory enumFac)
         {
