@@ -1,4 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
+using LumosLIB.Kernel;
+using org.symefen.lumos.Kernel.Devices;
+using org.symefen.lumos.Kernel.DMX;
+using org.symefen.lumos.Kernel.Input.v2;
+using org.symefen.lumos.Kernel.Plugin;
 using System.Linq;
 using org.symefen.lumos.Kernel.Input;
 using Xunit;
@@ -198,21 +204,36 @@ namespace Kernel.Tests.Input
         }
 
         [Fact]
-        public void DmxInLayerValuesReachLinkedListener()
+        public void DmxInFromTheLoopbackPortReachesItsSourceAndALinkedListener()
         {
+            foreach (string f in Directory.GetFiles(TestProfile.ConfigHome, "DMXInterfaceConfig.xml", SearchOption.AllDirectories))
+                File.Delete(f);
             using (new KernelRun())
             {
+                var pm = PluginManager.getInstance();
+                var meta = pm.AvailableInterfaces.Select(c => c.Metadata).Single(c => c.VendorID == "LOOPBACK" && c.SerialNr == "0001");
+                string id = pm.AddNewInterface(meta).Metadata.InterfaceID;
+                pm.SetEnabled(id, true);
+                pm.SetOutputState(id, 0, true);
+                Assert.Equal(EEnableResult.OK, pm.SetInputState(id, 2, true));
+                pm.SetDMXInAddress(id, 2, DMXAddress.FromStringSingle("1.1"));
+
+                var source = InputManager.getInstance().RegisteredSources.OfType<DMXInInputSource>().Single(c => c.DMXInAddress == 8);
+                var produced = new List<object>();
+                source.ValueProduced += (o, e) => produced.Add(e.NewValue);
                 var layer = (IDMXInputLayer)Manager.getSpecialInputLayer(ESpecialInputLayerType.DMX_IN, null);
                 Assert.Same(layer, Manager.getSpecialInputLayer(ESpecialInputLayerType.DMX_IN, null));
                 var listener = new RecordingListener("dmxin-listener", EInputChannelType.RANGE);
                 Manager.registerInputListener(listener);
                 try
                 {
-                    var channel = Manager.getInputChannelByID(layer.Channels[1].ID);
-                    Assert.True(Manager.linkInputToListener(listener.Root, channel));
-                    Assert.True(layer.setDMXChannel(0, 1, 255));
-                    Assert.False(layer.setDMXChannel(8, 0, 255));
+                    Assert.True(Manager.linkInputToListener(listener.Root, Manager.getInputChannelByID(layer.Channels[7].ID)));
+                    var universe = new byte[LumosConstants.MAX_DMX_OUT_CHANNEL + 1];
+                    universe[8] = 255;
+                    pm.SendDMXValues(new UniverseEnumeratorFactory(universe, Enumerable.Range(1, 512)));
+                    Assert.Equal(new object[] { 255.0 }, produced);
                     Assert.Equal(new object[] { 1.0 }, listener.Values);
+                    Assert.False(layer.setDMXChannel(8, 0, 255));
                 }
                 finally
                 {
