@@ -1,6 +1,5 @@
 using System;
 
-// first form, written for issue 3; the owning area completes it
 namespace LumosLIB.Attributes
 {
     /// <summary>

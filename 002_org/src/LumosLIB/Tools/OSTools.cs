@@ -2,7 +2,6 @@ using System;
 
 namespace LumosLIB.Tools
 {
-    // first form, written for issue 6; the owning area completes it
     /// <summary>
     /// What the process runs on.
     /// </summary>

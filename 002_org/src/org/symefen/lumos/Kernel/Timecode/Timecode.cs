@@ -1,4 +1,3 @@
-// first form, written for issue 5; the owning area completes it
 using System;
 
 namespace org.symefen.lumos.Kernel.TimeCode
