@@ -18,7 +18,8 @@ namespace ID3TagLib
             try
             {
                 // TagLib calls CloseStream(stream) as soon as it has read the file; the abstraction ignores it.
-                using (var file = TagLib.File.Create(new CallerOwnedStream(stream)))
+                // ReadStyle.None reads the tags alone, not the audio, so any audio format passes.
+                using (var file = TagLib.File.Create(new CallerOwnedStream(stream), null, TagLib.ReadStyle.None))
                 {
                     // TagLib adds empty ID3 tags to an MPEG file after reading it; only the tags found on disk count.
                     var onDisk = file.TagTypesOnDisk;

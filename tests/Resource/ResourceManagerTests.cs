@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -111,6 +112,12 @@ namespace Kernel.Tests.Resource
                 Assert.False(rm.existsResource(EResourceDataType.PICTURE, "Stage.png"));
                 Assert.False(rm.existsResource(EResourceDataType.SOUND, "Intro.wav"));
                 Assert.Null(rm.loadResource(EResourceDataType.SOUND, "Intro.wav"));
+
+                // a sound in a registered .resources bundle (tests/Resource/Bundle.resx)
+                rm.registerResourceBundle("Kernel.Tests.Resource.Bundle", new[] { ".wav" }, GetType().Assembly, new Dictionary<string, EResourceDataType> { { "beep", EResourceDataType.SOUND } });
+                Assert.Contains("beep.wav", rm.allResources(EResourceDataType.SOUND).Select(c => c.Name));
+                Assert.True(rm.existsResource(EResourceDataType.SOUND, "beep.wav"));
+                Assert.Equal(new byte[] { 1, 2, 3 }, rm.loadResource(EResourceDataType.SOUND, "beep.wav"));
             }
         }
 

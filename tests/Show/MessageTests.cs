@@ -50,6 +50,10 @@ namespace Kernel.Tests.Show
             Assert.Equal("M", AbstractMessage.GetMessageIDFromKey(key));
             Assert.Equal("P", AbstractMessage.GetProducerIDFromKey(key));
             Assert.Equal("P#M#Dimmer#dev", AbstractMessage.CreateUniqueMessageKey(pv));
+            var unique = AbstractMessage.CreateUniqueMessageKey(new DeviceChangedMessage("dev1", Changed.ADDED) { ProducerID = "P", MessageID = "M" });
+            Assert.Equal("P#M#dev1#ADDED", unique);
+            Assert.Equal("M", AbstractMessage.GetMessageIDFromKey(unique));
+            Assert.Equal("P", AbstractMessage.GetProducerIDFromKey(unique));
             Assert.True(new DeviceChangedMessage("d", Changed.ADDED).MessageSequenceNumber > pv.MessageSequenceNumber);
 
             Assert.Equal("50.0%", new FadeChangedMessage(50.0, 1000, null, null, "l1", 3).FadeValueFormated);

@@ -114,7 +114,7 @@ namespace Kernel.Tests.Tools
         public void Mp3GivesWaveAndFftFiles()
         {
             byte[] mp3 = MakeMp3("Test Title", "Test Artist");
-            using (var wave = new AudioTools.WAVEReader(mp3.GetWAVE(".mp3", dir)))
+            using (var wave = new AudioTools.WAVEReader(mp3.GetWAVE(".mp3", Path.Combine(dir, "WAVE"))))
             {
                 Assert.Equal(44100f, wave.Informations.SampleRate);
                 Assert.Equal(44100f / FastFourierTransform.N, wave.Informations.BinSize);
@@ -124,7 +124,7 @@ namespace Kernel.Tests.Tools
                 // the decoded float samples (peak about 0.19) are read as 16-bit PCM, not as raw bytes
                 Assert.All(Enumerable.Range(0, wave.Bins).Select(wave.ReadBin), b => Assert.True(b.Left > 0.35 && b.Right < 0.65));
             }
-            using (var fft = new AudioTools.FFTReader(mp3.GetFFT(".mp3", dir)))
+            using (var fft = new AudioTools.FFTReader(mp3.GetFFT(".mp3", Path.Combine(dir, "FFT"))))
             {
                 Assert.Equal(44100f, fft.Informations.SampleRate);
                 Assert.Equal(44100f / FastFourierTransform.N, fft.Informations.BinSize);
@@ -133,7 +133,9 @@ namespace Kernel.Tests.Tools
                 int peak = Array.IndexOf(spectrum, spectrum.Max());
                 Assert.InRange(peak * fft.Informations.BinSize, 700, 870);
             }
-            Assert.Equal(2, Directory.GetFiles(dir).Length);
+            // the folders are made, and the temporary WAV is gone
+            Assert.Single(Directory.GetFiles(Path.Combine(dir, "WAVE")));
+            Assert.Single(Directory.GetFiles(Path.Combine(dir, "FFT")));
         }
 
         [Fact]
@@ -145,6 +147,8 @@ namespace Kernel.Tests.Tools
             Assert.Contains("Titel: Test Title", details);
             Assert.Contains("Artist: Test Artist", details);
             Assert.Contains("Year: 2026", details);
+            using (var untaggedWav = new MemoryStream(MakeWav()))
+                Assert.Equal("", untaggedWav.GetDetails(".wav"));
         }
     }
 }

@@ -54,6 +54,10 @@ namespace Kernel.Tests.Tools
                 Assert.Same(palette[0], hit);
             }
             Assert.Equal(double.MaxValue, ColorTools.matchingColor(Color.Red, new EnumColor[0], out hit, EColorModel.LAB));
+            // hue is a circle: 355 lies next to red (0), not to magenta (300)
+            var redOrMagenta = new[] { EnumColor.FromColor(Color.FromArgb(255, 0, 0)), EnumColor.FromColor(Color.FromArgb(255, 0, 255)) };
+            Assert.True(ColorTools.matchingColor(Color.FromArgb(255, 0, 21), redOrMagenta, out hit, EColorModel.HSV) < 6);
+            Assert.Same(redOrMagenta[0], hit);
         }
 
         [Fact]

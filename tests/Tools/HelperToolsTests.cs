@@ -138,9 +138,11 @@ namespace Kernel.Tests.Tools
                 string folder = Path.Combine(root, "Localizations", "de", "LC_MESSAGES");
                 Directory.CreateDirectory(folder);
                 File.WriteAllBytes(Path.Combine(folder, "Lumos.mo"), MakeMo("Unable to load {0}", "Kann {0} nicht laden"));
+                File.WriteAllBytes(Path.Combine(folder, "DMXPlugins.mo"), MakeMo("Interface", "Schnittstelle"));
 
                 T.InitializeCatalog(new CultureInfo("de"), root);
                 Assert.Equal("Kann X nicht laden", T._("Unable to load {0}", "X"));
+                Assert.Equal("Schnittstelle", T._("Interface"));
                 Assert.Equal("Untranslated", T._("Untranslated"));
                 Assert.Contains("de", T.AvailableLanguages);
 

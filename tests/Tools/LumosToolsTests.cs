@@ -63,6 +63,8 @@ namespace Kernel.Tests.Tools
         public void SmallPrimesArePrime()
         {
             Assert.Equal(new[] { 2, 3, 5, 7, 11, 13, 17, 19, 23 }, Enumerable.Range(0, 25).Where(LumosTools.IsPrimenumber));
+            Assert.Equal(new[] { 2, 3, 5, 7, 11, 13, 17, 19, 23 }, LumosTools.CreatePrimes().Take(9));
+            Assert.Equal(104743, LumosTools.CreatePrimes().ElementAt(10000)); // the first past the cached 10000
         }
 
         [Fact]

@@ -41,6 +41,12 @@ namespace Kernel.Tests.Tools
             var r = Radix.FromColors(new[] { new Color[1] });
             MatrixTools.FillRadix(r, A, B, ERadixScrollDirection.SpiralOut);
             Assert.Equal(A, r[0, 0]);
+
+            // the centre LED of a segment gradient takes the colour of each ring's first segment
+            r = Radix.FromColors(new[] { new Color[1], new Color[4] });
+            MatrixTools.FillRadix(r, A, B, ERadixScrollDirection.SegmentsCCW);
+            Assert.Equal(B, r[1, 0]);
+            Assert.Equal(B, r[0, 0]);
         }
 
         [Fact]

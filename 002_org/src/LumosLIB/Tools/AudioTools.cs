@@ -364,7 +364,7 @@ namespace LumosLIB.Tools
     /// </summary>
     private static void ConvertMP3ToWAV(string filePath, Mp3FileReader reader)
     {
-      
+      Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(filePath)));
       using (FileStream fs = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.Read)){
         using (WaveFileWriter writer = new WaveFileWriter(fs, reader.WaveFormat))
         {

@@ -422,10 +422,10 @@ namespace LumosLIB.Tools
 
         private static double distanceHSV(HSV a, HSV b)
         {
-            // Only the hue is compared; saturation and value are ignored. The difference is not
-            // wrapped, so 350 against 10 gives 340, not 20.
+            // Only the hue is compared; saturation and value are ignored. The difference is
+            // wrapped around the circle, so 350 against 10 gives 20.
             double dist = Math.Abs(a.H - b.H);
-            return dist;
+            return Math.Min(dist, 360 - dist);
         }
         #endregion
 

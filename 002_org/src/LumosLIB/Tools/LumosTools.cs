@@ -58,8 +58,7 @@ namespace LumosLIB.Tools
 
 		/// <summary>
 		/// Built during static initialisation, while PRECALC_PRIMES is still null, so CreatePrimes
-		/// falls back to createAdditionalPrimes starting at 17 and the cached list never contains 2
-		/// to 13.
+		/// yields 2 to 13 and then createAdditionalPrimes from 17.
 		/// </summary>
 		private static readonly List<int> PRECALC_PRIMES = LumosTools.CreatePrimes().Take(10000).ToList();
 
@@ -2219,7 +2218,7 @@ namespace LumosLIB.Tools
 		{
 			// Yields the cached first 10000 primes, then continues past the last cached one by
 			// trial division, so callers can take any count without a precomputed limit.
-			return (LumosTools.PRECALC_PRIMES != null) ? LumosTools.PRECALC_PRIMES.Concat(createAdditionalPrimes()) : createAdditionalPrimes();
+			return (LumosTools.PRECALC_PRIMES != null) ? LumosTools.PRECALC_PRIMES.Concat(createAdditionalPrimes()) : new[] { 2, 3, 5, 7, 11, 13 }.Concat(createAdditionalPrimes());
 		}
 
 		private static IEnumerable<int> createAdditionalPrimes()

@@ -654,9 +654,8 @@ namespace LumosLIB.Tools
                     for (int ring = rad.Rings - 1; ring >= 0; ring--)
                     {
                         var maxSeg = rad[ring] - 1;
-                        // Rings with one segment or none are left unchanged, unlike the other
-                        // gradients, which fall back to clr_2. Example: 5 segments put segment 2
-                        // at 0.5.
+                        // A ring with one segment takes the start colour clr_2, like the other
+                        // gradients. Example: 5 segments put segment 2 at 0.5.
                         if (maxSeg > 0)
                         {
                             for (int seg = 0; seg <= maxSeg; seg++)
@@ -666,6 +665,8 @@ namespace LumosLIB.Tools
                                 rad[ring, seg] = color;
                             }
                         }
+                        else if (maxSeg == 0)
+                            rad[ring, 0] = clr_2;
                     }
 
                     break;

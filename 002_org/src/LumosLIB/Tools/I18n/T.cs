@@ -113,7 +113,12 @@ namespace LumosLIB.Tools.I18n
 
             try
             {
-                catalog.Load(new NGettext.Loaders.MoLoader("DMXPlugins", folder));
+                // The second domain is read on its own (both files hold the "" header entry) and
+                // its texts are added to the first; an entry the first already holds stays.
+                var plugins = new Catalog(culture);
+                plugins.Load(new NGettext.Loaders.MoLoader("DMXPlugins", folder));
+                foreach (var entry in plugins.Translations)
+                    if (!catalog.Translations.ContainsKey(entry.Key)) catalog.Translations.Add(entry.Key, entry.Value);
             }
             catch (FileNotFoundException e)
             {

@@ -53,13 +53,10 @@ namespace org.symefen.lumos.Kernel.Resource
                 case EResourceDataType.DEVICE_IMAGE:
                 case EResourceDataType.PICTURE:
                 case EResourceDataType.SYMBOL:
-                    // Sound and DDF entries are never reported as existing, even when present in
-                    // the bundle.
                     return (obj is Image || obj is Icon);
                 case EResourceDataType.SOUND:
-                    break;
                 case EResourceDataType.DDF:
-                    break;
+                    return obj is byte[];
             }
             return false;
         }

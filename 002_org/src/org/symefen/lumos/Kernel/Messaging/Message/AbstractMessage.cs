@@ -171,9 +171,9 @@ namespace org.symefen.lumos.Kernel.Messaging.Message
 
         public static string[] GetPartsFromKey(String key)
         {
-            // Only keys with two or three parts are accepted, so a unique key whose UniqueID holds
-            // a '#' splits into more parts and gives null here.
-            string[] parts = key.Split('#');
+            // Only keys with two or three parts are accepted; the third part, a UniqueID, may
+            // itself hold a '#'.
+            string[] parts = key.Split(new[] { '#' }, 3);
             if (parts.Length == 2 || parts.Length == 3) return parts;
             else return null;
         }
