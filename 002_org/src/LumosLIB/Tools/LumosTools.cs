@@ -58,7 +58,7 @@ namespace LumosLIB.Tools
 
 		/// <summary>
 		/// Built during static initialisation, while PRECALC_PRIMES is still null, so CreatePrimes
-		/// yields 2 to 13 and then createAdditionalPrimes from 17.
+		/// yields 2 and then createAdditionalPrimes from 3.
 		/// </summary>
 		private static readonly List<int> PRECALC_PRIMES = LumosTools.CreatePrimes().Take(10000).ToList();
 
@@ -2218,14 +2218,14 @@ namespace LumosLIB.Tools
 		{
 			// Yields the cached first 10000 primes, then continues past the last cached one by
 			// trial division, so callers can take any count without a precomputed limit.
-			return (LumosTools.PRECALC_PRIMES != null) ? LumosTools.PRECALC_PRIMES.Concat(createAdditionalPrimes()) : new[] { 2, 3, 5, 7, 11, 13 }.Concat(createAdditionalPrimes());
+			return (LumosTools.PRECALC_PRIMES != null) ? LumosTools.PRECALC_PRIMES.Concat(createAdditionalPrimes()) : new[] { 2 }.Concat(createAdditionalPrimes());
 		}
 
 		private static IEnumerable<int> createAdditionalPrimes()
 		{
 			// Starts at the last cached prime plus 2 so the tail never repeats a cached prime;
 			// steps by 2 because only odd numbers can be prime here.
-			for (int c = (LumosTools.PRECALC_PRIMES != null && LumosTools.PRECALC_PRIMES.Count > 0) ? LumosTools.PRECALC_PRIMES[LumosTools.PRECALC_PRIMES.Count - 1] + 2 : 17; c < int.MaxValue; c += 2)
+			for (int c = (LumosTools.PRECALC_PRIMES != null && LumosTools.PRECALC_PRIMES.Count > 0) ? LumosTools.PRECALC_PRIMES[LumosTools.PRECALC_PRIMES.Count - 1] + 2 : 3; c < int.MaxValue; c += 2)
 			{
 				if (LumosTools.IsPrimenumber(c)) yield return c;
 			}
