@@ -5,6 +5,7 @@ using org.symefen.lumos.Kernel.Devices;
 using org.symefen.lumos.Kernel.DMX;
 using org.symefen.lumos.Kernel.Input.v2;
 using org.symefen.lumos.Kernel.Plugin;
+using org.symefen.lumos.Kernel.Resource;
 using System.Linq;
 using org.symefen.lumos.Kernel.Input;
 using Xunit;
@@ -136,6 +137,22 @@ namespace Kernel.Tests.Input
             }
         }
 
+        /// <summary>
+        /// One kernel run in which the layer's fader is linked to the listener; the layer's owner
+        /// goes with the run.
+        /// </summary>
+        private static void LinkInOneRunThenDropTheLayer(FaderLayer layer, RecordingListener listener)
+        {
+            using (new KernelRun())
+            {
+                Manager.registerInputLayer(layer);
+                Manager.registerInputListener(listener);
+                Manager.requestChannel(layer.FaderMeta);
+                Assert.True(Manager.linkInputToListener(listener.Root, Manager.getInputChannelByID(layer.FaderMeta.ID)));
+            }
+            Manager.deregisterInputLayer(layer);
+        }
+
         [Fact]
         public void LinksSurviveKernelRestartAndWaitForTheirLayer()
         {
@@ -143,15 +160,7 @@ namespace Kernel.Tests.Input
             var listener = new RecordingListener("job4-listener", EInputChannelType.RANGE);
             try
             {
-                using (new KernelRun())
-                {
-                    Manager.registerInputLayer(layer);
-                    Manager.registerInputListener(listener);
-                    Manager.requestChannel(layer.FaderMeta);
-                    Assert.True(Manager.linkInputToListener(listener.Root, Manager.getInputChannelByID(layer.FaderMeta.ID)));
-                }
-                // the layer's owner goes with the kernel run
-                Manager.deregisterInputLayer(layer);
+                LinkInOneRunThenDropTheLayer(layer, listener);
                 Assert.Empty(Manager.linkedChannels(listener.Root));
 
                 using (new KernelRun())
@@ -177,22 +186,14 @@ namespace Kernel.Tests.Input
             var listener = new RecordingListener("pending-listener", EInputChannelType.RANGE);
             try
             {
-                using (new KernelRun())
-                {
-                    Manager.registerInputLayer(layer);
-                    Manager.registerInputListener(listener);
-                    Manager.requestChannel(layer.FaderMeta);
-                    Assert.True(Manager.linkInputToListener(listener.Root, Manager.getInputChannelByID(layer.FaderMeta.ID)));
-                }
-                Manager.deregisterInputLayer(layer);
+                LinkInOneRunThenDropTheLayer(layer, listener);
                 // the layer never comes back: its link stays pending through these runs
                 using (new KernelRun()) { }
                 using (new KernelRun()) { }
                 using (new KernelRun())
                 {
-                    var saved = org.symefen.lumos.Kernel.Resource.ResourceManager.getInstance().loadResource(
-                        org.symefen.lumos.Kernel.Resource.EResourceAccess.READ, org.symefen.lumos.Kernel.Resource.EResourceType.APPLICATION,
-                        new org.symefen.lumos.Kernel.Resource.LumosResourceMetadata("InputLinks.xml", org.symefen.lumos.Kernel.Resource.ELumosResourceType.MANAGED_TREE));
+                    var saved = ResourceManager.getInstance().loadResource(EResourceAccess.READ, EResourceType.APPLICATION,
+                        new LumosResourceMetadata("InputLinks.xml", ELumosResourceType.MANAGED_TREE));
                     var link = Assert.Single(saved.ManagedData.GetChildren("ChannelLink"), c => c.getValue<InputID>("ParentLayerID").Equals(layer.ID));
                     Assert.Single(link.GetChildren("Listener"));
                 }
