@@ -31,7 +31,11 @@ namespace DMXLIB
             IntPtr retVal = LoadLibrary(dllToLoad);
             if (retVal == IntPtr.Zero)
             {
-                retVal = LoadLibrary(Path.Combine(Path.GetDirectoryName(GetKernelAssemblyPath()), dllToLoad));
+                string kernelPath = GetKernelAssemblyPath();
+                if (kernelPath != null)
+                {
+                    retVal = LoadLibrary(Path.Combine(Path.GetDirectoryName(kernelPath), dllToLoad));
+                }
             }
             return retVal;
         }
