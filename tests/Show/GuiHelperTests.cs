@@ -198,6 +198,7 @@ namespace Kernel.Tests.Show
             var path = (PathValue)"/tmp/show.lpr";
             Assert.Equal("/tmp/show.lpr", (string)RoundTripBinary(path));
             Assert.True(path.Equals("/tmp/show.lpr"));
+            Assert.Equal(path, (PathValue)"/tmp/show.lpr");
 
             SerializableFont font = new FontConverter().ConvertToInvariantString(new Font(FontFamily.GenericSansSerif, 10f));
             font.Size = 12f;

@@ -37,7 +37,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid {
 		/// <returns>Der Hashcode des Path</returns>
 		public override int GetHashCode() {
 			// Hashes like the path string itself.
-			return Value.GetHashCode();
+			return Value == null ? 0 : Value.GetHashCode();
 		}
 		
 		/// <summary>
@@ -46,8 +46,11 @@ namespace LumosLIB.GUI.Windows.PropertyGrid {
 		/// <param name="obj">Das Zielobjekt</param>
 		/// <returns>True, das Objekt entspricht dem Pfad</returns>
 		public override bool Equals(object obj) {
-			// Matches only strings with the same text, e.g. new PathValue("a").Equals("a") is
+			// Matches PathValues and strings with the same text, e.g. new PathValue("a").Equals("a") is
 			// true.
+			PathValue other = obj as PathValue;
+			if (other != null)
+				return string.Equals(Value, other.Value);
 			return string.Equals(Value, obj as string);
 		}
 
