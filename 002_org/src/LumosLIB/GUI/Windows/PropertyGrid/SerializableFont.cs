@@ -77,11 +77,13 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
             dict["Italic"] = italic ?? f.Italic;
             dict["Strikeout"] = strikeout ?? f.Strikeout;
             dict["Underline"] = underline ?? f.Underline;
+            f.Dispose();
 
             var fc = new FontConverter();
             // The font is converted back to invariant text, so the stored value does not depend on
             // the current culture.
-            FontString = fc.ConvertToInvariantString(fc.CreateInstance(dict));
+            using (var nf = (Font)fc.CreateInstance(dict))
+                FontString = fc.ConvertToInvariantString(nf);
         }
 
         #endregion
@@ -93,7 +95,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public string Name
         {
-            get { return getFont().Name; }
+            get { using (var f = getFont()) return f.Name; }
             // Name is the first optional parameter, so it can be passed by position. The other
             // setters must use named arguments.
             set { setFont(value); }
@@ -104,7 +106,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public float Size
         {
-            get { return getFont().Size; }
+            get { using (var f = getFont()) return f.Size; }
             set { setFont(size: value); }
         }
 
@@ -113,7 +115,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public GraphicsUnit Unit
         {
-            get { return getFont().Unit; }
+            get { using (var f = getFont()) return f.Unit; }
             set { setFont(unit: value); }
         }
 
@@ -122,7 +124,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public bool Bold
         {
-            get { return getFont().Bold; }
+            get { using (var f = getFont()) return f.Bold; }
             set { setFont(bold: value); }
         }
 
@@ -131,7 +133,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public byte GdiCharSet
         {
-            get { return getFont().GdiCharSet; }
+            get { using (var f = getFont()) return f.GdiCharSet; }
             set { setFont(gdiCharSet: value); }
         }
 
@@ -140,7 +142,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public bool GdiVerticalFont
         {
-            get { return getFont().GdiVerticalFont; }
+            get { using (var f = getFont()) return f.GdiVerticalFont; }
             set { setFont(gdiVerticalFont: value); }
         }
 
@@ -149,7 +151,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public bool Italic
         {
-            get { return getFont().Italic; }
+            get { using (var f = getFont()) return f.Italic; }
             set { setFont(italic: value); }
         }
 
@@ -158,7 +160,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public bool Strikeout
         {
-            get { return getFont().Strikeout; }
+            get { using (var f = getFont()) return f.Strikeout; }
             set { setFont(strikeout: value); }
         }
 
@@ -167,7 +169,7 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
         [NotifyParentProperty(true)]
         public bool Underline
         {
-            get { return getFont().Underline; }
+            get { using (var f = getFont()) return f.Underline; }
             set { setFont(underline: value); }
         }
 
