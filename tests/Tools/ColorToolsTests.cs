@@ -84,6 +84,9 @@ namespace Kernel.Tests.Tools
             red.fromRGB(1, 0, 0);
             Assert.Equal(0, Math.Min(red.Hue, 360 - red.Hue), 6);
             Assert.Equal(0xff0000u, red.getARGB() & 0xffffffu);
+            Assert.Equal(green.getARGB() >> 24, red.getARGB() >> 24); // exact red is not clipped
+            // a neutral colour overexposed past every channel is white
+            Assert.Equal(0xffffffu, CHQIColor.getARGB(0, 0, 6, CHQIColor.Conversion.OverexposeToWhite) & 0xffffffu);
             var mix = red + green;
             Assert.Equal(60, mix.Hue, 6);
             Assert.NotNull(new CHQIColorSpace(CHQIColor.Components._RGB) { Color = mix }.Color);

@@ -552,9 +552,12 @@ namespace LumosLIB.Kernel.Color
           // CutEdge is 2*quality. Overflow past 1 is spread toward white less strongly as the
           // color moves further out.
           double CutEdge = 2 * qual;
-          fBlue += (1 - fBlue) * (fGreenNeg + fRedNeg) / CutEdge;
-          fGreen += (1 - fGreen) * (fBlueNeg + fRedNeg) / CutEdge;
-          fRed += (1 - fRed) * (fGreenNeg + fBlueNeg) / CutEdge;
+          if (CutEdge > 0)
+          {
+            fBlue += (1 - fBlue) * (fGreenNeg + fRedNeg) / CutEdge;
+            fGreen += (1 - fGreen) * (fBlueNeg + fRedNeg) / CutEdge;
+            fRed += (1 - fRed) * (fGreenNeg + fBlueNeg) / CutEdge;
+          }
           bWhiteLess = false;
         }
       }
@@ -574,7 +577,7 @@ namespace LumosLIB.Kernel.Color
         fRed = 0;
         bWhiteLess = false;
       }
-      else if (fRed >= 1)
+      else if (fRed > 1)
       {
         fRed = 1;
         bWhiteLess = false;
