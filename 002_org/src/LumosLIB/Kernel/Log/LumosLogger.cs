@@ -215,8 +215,8 @@ namespace LumosLIB.Kernel.Log
             {
                 // After CompleteAdding, Add would throw, so a completed queue falls back to
                 // writing directly.
-                if (ASYNC_LOG && !LOG_QUEUE.IsAddingCompleted) LOG_QUEUE.Add(Tuple.Create(DEBUG, message, e, paras, this));
-                else DebugInternal(message, e, paras);
+                if (!(ASYNC_LOG && !LOG_QUEUE.IsAddingCompleted && Enqueue(DEBUG, message, e, paras)))
+                    DebugInternal(message, e, paras);
                 return true;
             }
             else return false;
@@ -226,8 +226,8 @@ namespace LumosLIB.Kernel.Log
         {
             if (IsInfoEnabled)
             {
-                if (ASYNC_LOG && !LOG_QUEUE.IsAddingCompleted) LOG_QUEUE.Add(Tuple.Create(INFO, message, e, paras, this));
-                else InfoInternal(message, e, paras);
+                if (!(ASYNC_LOG && !LOG_QUEUE.IsAddingCompleted && Enqueue(INFO, message, e, paras)))
+                    InfoInternal(message, e, paras);
                 return true;
             }
             else return false;
@@ -236,8 +236,8 @@ namespace LumosLIB.Kernel.Log
         {
             if (IsWarnEnabled)
             {
-                if (ASYNC_LOG && !LOG_QUEUE.IsAddingCompleted) LOG_QUEUE.Add(Tuple.Create(WARN, message, e, paras, this));
-                else WarnInternal(message, e, paras);
+                if (!(ASYNC_LOG && !LOG_QUEUE.IsAddingCompleted && Enqueue(WARN, message, e, paras)))
+                    WarnInternal(message, e, paras);
                 return true;
             }
             else return false;
@@ -248,8 +248,8 @@ namespace LumosLIB.Kernel.Log
             {
                 // Error and Fatal have their own switch, so they stay synchronous by default and
                 // are not lost in the queue if the process dies.
-                if (ASYNC_LOG_4_ERROR_AND_FATAL && !LOG_QUEUE.IsAddingCompleted) LOG_QUEUE.Add(Tuple.Create(ERROR, message, e, paras, this));
-                else ErrorInternal(message, e, paras);
+                if (!(ASYNC_LOG_4_ERROR_AND_FATAL && !LOG_QUEUE.IsAddingCompleted && Enqueue(ERROR, message, e, paras)))
+                    ErrorInternal(message, e, paras);
                 return true;
             }
             else return false;
@@ -258,8 +258,8 @@ namespace LumosLIB.Kernel.Log
         {
             if (IsFatalEnabled)
             {
-                if (ASYNC_LOG_4_ERROR_AND_FATAL && !LOG_QUEUE.IsAddingCompleted) LOG_QUEUE.Add(Tuple.Create(FATAL, message, e, paras, this));
-                else FatalInternal(message, e, paras);
+                if (!(ASYNC_LOG_4_ERROR_AND_FATAL && !LOG_QUEUE.IsAddingCompleted && Enqueue(FATAL, message, e, paras)))
+                    FatalInternal(message, e, paras);
                 return true;
             }
             else return false;
@@ -268,6 +268,19 @@ namespace LumosLIB.Kernel.Log
         public bool ErrorOrDebug(string message, Exception e, params object[] paras)
         {
             return this.Debug(message, e, paras);
+        }
+
+        private bool Enqueue(int level, string message, Exception e, object[] paras)
+        {
+            try
+            {
+                LOG_QUEUE.Add(Tuple.Create(level, message, e, paras, this));
+                return true;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
         }
 
         private void DebugInternal(string message, Exception e, object[] paras)
