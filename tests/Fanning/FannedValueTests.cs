@@ -46,6 +46,11 @@ namespace Kernel.Tests.Fanning
             Assert.True(target.SetSubValue("pan", NumericFannedValue.FromOperatorAndValues("<", new object[] { 0, 90 })));
             Assert.Equal("90;2 > 0;4 > 90;6", target.ToString());
 
+            // an opposite operator reverses the base value's slots, its parameters with them
+            ILumosValue opposite = PositionFannedValue.FromOperatorAndValues("<", new object[] { "0;0", "0;0" });
+            Assert.True(opposite.SetBaseValue(PositionFannedValue.FromOperatorAndValues(">", new object[] { "1;2", "{pan}" })));
+            Assert.Equal("{pan} < 1;2", opposite.ToString());
+
             // a base value that is uniform collapses the fan to one value
             ILumosValue scaleTarget = scale.Clone();
             Assert.True(scaleTarget.SetBaseValue(ScaleFannedValue.FromOperatorAndValues(">", new object[] { "3;3", "3;3" })));

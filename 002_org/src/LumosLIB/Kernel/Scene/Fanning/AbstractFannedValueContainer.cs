@@ -294,8 +294,8 @@ namespace LumosLIB.Kernel.Scene.Fanning
         /// <summary>
         /// With another container of the same type, this value adopts its operator, parameters and
         /// length, then sets each slot's base value from the matching slot. An opposite operator
-        /// reverses the other values instead of replacing the operator. Any other base value is
-        /// passed to every slot.
+        /// reverses the other values and parameters instead of replacing the operator. Any other
+        /// base value is passed to every slot.
         /// </summary>
         protected bool SetBaseValue(ILumosValue baseValue)
         {
@@ -317,11 +317,13 @@ namespace LumosLIB.Kernel.Scene.Fanning
 
 
                 T[] otherValues = other.Values;
+                string[] otherParameters = other._parameterValues;
 
 
                 if (FanningOperatorConstants.IsOppositeOf(Operator,other.Operator))
                 {
                     otherValues = otherValues.Reverse().ToArray();
+                    otherParameters = otherParameters.Reverse().ToArray();
                 }
                 else if(other.Operator != Operator)
                 {
@@ -331,9 +333,9 @@ namespace LumosLIB.Kernel.Scene.Fanning
                     first = true;
                 }
 
-                if (!LumosTools.EqualsContent(this._parameterValues, other._parameterValues, null))
+                if (!LumosTools.EqualsContent(this._parameterValues, otherParameters, null))
                 {
-                    this._parameterValues = other._parameterValues;
+                    this._parameterValues = otherParameters;
                 }
 
                 // Extra slots are filled cyclically with clones. Then old slots whose base value
