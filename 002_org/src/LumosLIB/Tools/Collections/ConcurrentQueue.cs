@@ -165,7 +165,7 @@ namespace LumosLIB.Tools.Collections
 
         object ICollection.SyncRoot
         {
-            get { return this; }
+            get { return _queue; }
         }
     }
 }
