@@ -760,6 +760,7 @@ namespace LumosLIB.Tools
 
                 case "|":
                 case "#":
+                case "?":
                     float locW = bounds.Width / (float)values.Length;
                     for (int i = 0; i < values.Length; i++)
                     {
