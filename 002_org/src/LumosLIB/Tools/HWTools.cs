@@ -18,8 +18,9 @@ namespace LumosLIB.Tools
       {
         // Adds up cores across all processor sockets. Each access runs a new WMI query.
         Int32 Cores = 0;
-        var sc = new ManagementObjectSearcher("Select NumberOfCores from Win32_Processor");
-        foreach (var item in sc.Get())
+        using (var sc = new ManagementObjectSearcher("Select NumberOfCores from Win32_Processor"))
+        using (var results = sc.Get())
+        foreach (var item in results)
         {
           uint corecount = (uint)item["NumberOfCores"];
           Cores += (Int32)corecount;
