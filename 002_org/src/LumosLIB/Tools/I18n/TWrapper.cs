@@ -47,7 +47,16 @@ namespace LumosLIB.Tools.I18n
 
             //Check if it has had a T (Translatable) ToString
             var tformattable = Member as IFormattable;
-            var tstring = tformattable?.ToString("T", CultureInfo.InvariantCulture) ?? Member.ToString();
+            string tstring;
+            try
+            {
+                tstring = tformattable?.ToString("T", CultureInfo.InvariantCulture);
+            }
+            catch (FormatException)
+            {
+                tstring = null;
+            }
+            tstring = tstring ?? Member.ToString();
             return LumosLIB.Tools.I18n.T._(tstring);
         }
     }
