@@ -69,9 +69,9 @@ namespace LumosLIB.Tools
                 if ( name.Length != 2 || !name[ 0 ].Equals( groupPDA.Name ) )
                     throw new ArgumentException( string.Format( "The name of one value of enum {0} is not as expected: {1}", enumType.Name, attr.Name ) );
 
-                // Every flag parameter is created with value type String, and parameterCategory
+                // Every flag parameter is created with value type Boolean, and parameterCategory
                 // stays null when createGroup is false.
-                resultParameters.Add( flagParameterFactory( attr.Name, attr.DisplayName, typeof( String ), parameterCategory ) );
+                resultParameters.Add( flagParameterFactory( attr.Name, attr.DisplayName, typeof( Boolean ), parameterCategory ) );
             }
             // Values without a ParameterDescriptionAttribute are skipped, so the list can be
             // shorter than the enum or even empty.
