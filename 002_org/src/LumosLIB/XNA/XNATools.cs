@@ -80,14 +80,22 @@ namespace LumosLIB.XNA {
         /// </summary>
         public static string CheckGraphicsCard() {
             try {
-                ManagementObjectSearcher gpuSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController");
-                String returnstring = ((String)gpuSearcher.Get()
-                                  .OfType<ManagementObject>()
-                                  .SelectMany(c => c.Properties.OfType<PropertyData>())
-                                  .Where(c => c.Name == "Description")
-                                  .Select(c => c.Value)
-                                  .Implode(Environment.NewLine));
-                return returnstring;
+                using (ManagementObjectSearcher gpuSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_VideoController"))
+                using (ManagementObjectCollection gpuCollection = gpuSearcher.Get()) {
+                    ManagementObject[] gpus = gpuCollection.OfType<ManagementObject>().ToArray();
+                    try {
+                        String returnstring = ((String)gpus
+                                          .SelectMany(c => c.Properties.OfType<PropertyData>())
+                                          .Where(c => c.Name == "Description")
+                                          .Select(c => c.Value)
+                                          .Implode(Environment.NewLine));
+                        return returnstring;
+                    }
+                    finally {
+                        foreach (ManagementObject gpu in gpus)
+                            gpu.Dispose();
+                    }
+                }
             }
             catch (Exception e) {
                 log.Warn("Unable to Check Graphics Card: {0}", e, e.Message);
