@@ -72,8 +72,9 @@ namespace org.symefen.lumos.Kernel.DeviceProperties
                     thisCat = thisCat.SubCategory;
                     compare = compare.SubCategory;
                 }
-                // A null here means the other chain is shorter, so the two cannot be equal.
-                if (compare == null || !object.Equals(thisCat.Name, compare.Name)) return false;
+                // A null here means the other chain is shorter, and a further level means it is longer,
+                // so the two cannot be equal.
+                if (compare == null || compare.SubCategory != null || !object.Equals(thisCat.Name, compare.Name)) return false;
                 return true;
             }
             else return false;
