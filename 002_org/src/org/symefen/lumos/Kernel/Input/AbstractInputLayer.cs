@@ -220,10 +220,12 @@ namespace org.symefen.lumos.Kernel.Input
             {
                 // Root nodes keep their nested children, while InputChannels lists every channel's
                 // metadata flat, whatever level it sits at.
-                return new InputLayerMetadata(ID,
-                    ChannelMetadata,
-                    from c in Channels select c.Metadata,
-                    Name);
+                lock (channels)
+                lock (_channelMetas)
+                    return new InputLayerMetadata(ID,
+                        ChannelMetadata,
+                        from c in Channels select c.Metadata,
+                        Name);
             }
         }
 
@@ -238,11 +240,14 @@ namespace org.symefen.lumos.Kernel.Input
 
         public InputChannelMetadata GetMetadata(InputChannelID id)
         {
-            foreach (InputChannelMetadata metadata in ChannelMetadata)
+            lock (_channelMetas)
             {
-                InputChannelMetadata banana = getMetadata(id, metadata);
-                if (banana != null)
-                    return banana;
+                foreach (InputChannelMetadata metadata in ChannelMetadata)
+                {
+                    InputChannelMetadata banana = getMetadata(id, metadata);
+                    if (banana != null)
+                        return banana;
+                }
             }
 
             return null;
