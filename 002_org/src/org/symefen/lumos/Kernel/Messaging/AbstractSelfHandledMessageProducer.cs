@@ -198,7 +198,7 @@ namespace org.symefen.lumos.Kernel.Messaging
 			{
 				lock (listeners)
 				{
-					foreach (IMessageListener listener in listeners)
+					foreach (IMessageListener listener in listeners.ToArray())
 						listener.onMessage(message);
 				}
 			}
