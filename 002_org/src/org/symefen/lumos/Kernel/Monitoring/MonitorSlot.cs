@@ -60,7 +60,7 @@ namespace org.symefen.lumos.Kernel.Monitoring
                 {
                     // calculate the value using a average
                     if (avrBufferFull)
-                        return Math.Round(averageSum / averageBuffer.Length, 2);
+                        return Math.Round(averageSum / 100, 2);
                     else if (avrPtr > 0)
                         return Math.Round(averageSum / avrPtr, 2);
                     else
