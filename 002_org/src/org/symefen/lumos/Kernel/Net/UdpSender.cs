@@ -64,7 +64,7 @@ namespace org.symefen.lumos.Kernel.Net {
             while (!IsDisposed) {
                 if (parentNetManager.NetworkAvailable) {
                     lock (senderActions) {
-                        foreach (var pair in senderActions.Select(c => c()).NotNull()) {
+                        foreach (var pair in senderActions.Select(c => { try { return c(); } catch { return null; } }).NotNull()) {
                             try {
                                 sender.Send(pair.Right, pair.Right.Length, new IPEndPoint(TargetAddress, pair.Left));
                             } catch {
