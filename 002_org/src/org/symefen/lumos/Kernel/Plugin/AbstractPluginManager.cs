@@ -433,6 +433,7 @@ namespace org.symefen.lumos.Kernel.Plugin
                 return interf.Metadata.GenericInterface || interf.Working;
 
             //Create non-generic interface if available
+            lock (interfaceFactorys)
             lock (offlineInterfaces)
             {
                 if (offlineInterfaces.ContainsKey(interfaceId))
@@ -483,6 +484,7 @@ namespace org.symefen.lumos.Kernel.Plugin
 
         public void RefreshAllInterfaceAvailability()
         {
+            lock (interfaceFactorys)
             lock (offlineInterfaces)
             {
                 foreach (string id in offlineInterfaces.Values.Select(c => c.Metadata.InterfaceID).ToList())
@@ -519,6 +521,7 @@ namespace org.symefen.lumos.Kernel.Plugin
         /// <returns></returns>
         public virtual DMXInterfaceMetadataContainer AddNewInterface(DMXInterfaceMetadata meta)
         {
+            lock (interfaceFactorys)
             lock (offlineInterfaces)
             {
                 // If an offline entry can be brought online, the resulting live interface is
@@ -547,6 +550,7 @@ namespace org.symefen.lumos.Kernel.Plugin
                 {
                     FactoryTimeoutDecorator factory = interfaceFactorys[meta.VendorID];
                     IDMXInterface instanz = null;
+                    DMXInterfaceBag bag = null;
                     try
                     {
                         //calculate free instance number
@@ -619,7 +623,7 @@ namespace org.symefen.lumos.Kernel.Plugin
 
                             instanz.initialize();
 
-                            var bag = new DMXInterfaceBag(instanz);
+                            bag = new DMXInterfaceBag(instanz);
                             // Registering happens before the config is loaded. SetEnabled and
                             // SendAllDMXValues look the bag up by ID, so it must already be in the
                             // map.
@@ -658,6 +662,14 @@ namespace org.symefen.lumos.Kernel.Plugin
                         log.Error("Error when creating Interface Instance for Interface {0}.", e, meta.ToDisplayString());
                         if (instanz != null)
                         {
+                            if (bag != null)
+                            {
+                                ((ICollection<KeyValuePair<string, DMXInterfaceBag>>) _dmxInterfaces).Remove(
+                                    new KeyValuePair<string, DMXInterfaceBag>(instanz.Metadata.InterfaceID, bag));
+                                bag.DMXInterfaceEnabledChanged -= OnDmxInterfaceEnabledChanged;
+                                instanz.DMXInChanged -= Interface_DMXInChanged;
+                                instanz.DMXInSingleChanged -= Interface_DMXInSingleChanged;
+                            }
                             try
                             {
                                 instanz.Dispose();
