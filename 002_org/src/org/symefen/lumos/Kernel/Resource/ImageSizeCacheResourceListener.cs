@@ -25,6 +25,7 @@ namespace org.symefen.lumos.Kernel.Resource {
 		private Task watchTask;
 		private bool running = true;
 		private bool restartWatch = false;
+		private bool watchRunning = true;
 
 		public ImageSizeCacheResourceListener(IResourceManager manager) {
 			_manager = manager;
@@ -104,7 +105,8 @@ namespace org.symefen.lumos.Kernel.Resource {
 						// names not yet cached.
 						if(unknown) {
 							// For the the case that the initial scanning process is already running.
-							if (watchTask.IsCompleted) {
+							if (!watchRunning) {
+								watchRunning = true;
 								watchTask = Task.Run(() => WatchImages());
 							} else {
 								restartWatch = true;
@@ -137,6 +139,7 @@ namespace org.symefen.lumos.Kernel.Resource {
 				EResourceDataType.PICTURE,
 			};
 
+			bool again;
 			do {
 				// Cleared before the pass so that a request arriving during the pass causes one
 				// more pass.
@@ -166,7 +169,13 @@ namespace org.symefen.lumos.Kernel.Resource {
 					// A failing pass is only logged; any pass requested meanwhile still runs.
 					log.Debug("Exception when watching Images: {0}", ex.Message);
 				} // try-catch
-			} while (restartWatch);
+				lock (imageSizesCache) {
+					again = restartWatch;
+					if (!again) {
+						watchRunning = false;
+					}
+				}
+			} while (again);
 		} // WatchImages
 
 		private void ProcessImageSizes() {
@@ -182,25 +191,26 @@ namespace org.symefen.lumos.Kernel.Resource {
 							continue;
 						}
 
-						lock (imageSizesCache) {
-							// Process image...
-							try {
-								using (BinaryReader r = new BinaryReader(data.ToMS())) {
-									// Overwrites any earlier size, so a changed image replaces its
-									// old dimensions.
-									var size = imageSizesCache[key] = ImageTools.GetDimensions(r);	// Discard old value, important for inplace projects.
-									log.Debug("ImageSize for Image {0} is {1} x {2}", pair.Right, size.Width, size.Height);
+						// Process image...
+						try {
+							using (BinaryReader r = new BinaryReader(data.ToMS())) {
+								// Overwrites any earlier size, so a changed image replaces its
+								// old dimensions.
+								var size = ImageTools.GetDimensions(r);
+								lock (imageSizesCache) {
+									imageSizesCache[key] = size;	// Discard old value, important for inplace projects.
 								}
+								log.Debug("ImageSize for Image {0} is {1} x {2}", pair.Right, size.Width, size.Height);
+							}
 
-							} catch (OutOfMemoryException) {
-								// Low memory pauses the worker for 5 seconds; the image stays
-								// unmeasured until queued again.
-								Thread.Sleep(5000);
+						} catch (OutOfMemoryException) {
+							// Low memory pauses the worker for 5 seconds; the image stays
+							// unmeasured until queued again.
+							Thread.Sleep(5000);
 
-							} catch (Exception ex) {
-								log.Warn("Exception when processing Image({0}) Sizes: {1}", key, ex, ex.Message);
-							} // try-catch
-						}
+						} catch (Exception ex) {
+							log.Warn("Exception when processing Image({0}) Sizes: {1}", key, ex, ex.Message);
+						} // try-catch
 					} // for each
 				} catch (Exception ex) {
 					log.Warn("Exception when processing Image Sizes: {0}", ex, ex.Message);
