@@ -117,8 +117,7 @@ namespace org.symefen.lumos.Kernel.Resource {
         public readonly ManagedTreeItem ManagedData;
 
         /// <summary>
-        /// writes are locked, but Errors hands out a view over this list, so enumerating it while
-        /// errors are pushed can throw
+        /// writes are locked, and Errors hands out a copy of this list taken under the lock
         /// </summary>
         private readonly List<IOError> ioErrors = new List<IOError>();
 
@@ -134,7 +133,7 @@ namespace org.symefen.lumos.Kernel.Resource {
         /// <summary>
         /// errors during IO operations for this resource
         /// </summary>
-        public IEnumerable<IOError> Errors { get { return ioErrors.AsReadOnly(); } }
+        public IEnumerable<IOError> Errors { get { lock (ioErrors) { return ioErrors.ToList().AsReadOnly(); } } }
     }
 
     /// <summary>
@@ -362,7 +361,11 @@ namespace org.symefen.lumos.Kernel.Resource {
             foreach (var attribute in Attributes)
                 clone.setValue(attribute.Left, attribute.Right);
             // the children are cloned before being added, so the originals keep their parent
-            clone.AddChildren(Children.Select(c => c.Clone()));
+            List<ManagedTreeItem> snapshot;
+            lock (children) {
+                snapshot = children.ToList();
+            }
+            clone.AddChildren(snapshot.Select(c => c.Clone()));
             return clone;
         }
     }
