@@ -80,6 +80,9 @@ namespace Kernel.Tests.Resource
             var scene = new ManagedTreeItem("SerializedSceneNumber");
             scene.setValue("Value", "1..2");
             Assert.Throws<ItemLoadException>(() => new LumosTypeSerializer().deserialize(scene, new List<IOError>()));
+            var type = new ManagedTreeItem("SerializedType");
+            type.setValue("Value", "No.Such.Type, NoSuchAssembly");
+            Assert.Throws<ItemLoadException>(() => new LumosTypeSerializer().deserialize(type, new List<IOError>()));
             Assert.Throws<InvalidOperationException>(() => new IEnumObjectSerializer().serialize(new Position()));
         }
     }

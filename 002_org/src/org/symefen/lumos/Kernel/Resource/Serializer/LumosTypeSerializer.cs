@@ -334,9 +334,9 @@ namespace org.symefen.lumos.Kernel.Resource.Serializer {
 			string type = item.getValue<string>("Value");
 			Type t = null;
 			try {
-				// Type.GetType returns null for a name it cannot resolve without throwing, so null
-				// can be returned here. The catch only covers names that make it throw.
-				t = Type.GetType(type);
+				// With throwOnError set, Type.GetType throws for a name it cannot resolve, so the
+				// catch covers every failed lookup.
+				t = Type.GetType(type, true);
 			}
 			catch (Exception) {
 				throw new ItemLoadException(Translatable._("Unable to get deserialized Type for {0}", type));
