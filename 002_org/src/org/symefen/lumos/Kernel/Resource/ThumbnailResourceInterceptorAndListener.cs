@@ -216,7 +216,8 @@ namespace org.symefen.lumos.Kernel.Resource
                     {
                         using (var ms = new MemoryStream())
                         {
-                            image.Resize(128, 128, InterpolationMode.HighQualityBicubic, true).Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                            using (var thumbnail = image.Resize(128, 128, InterpolationMode.HighQualityBicubic, true))
+                                thumbnail.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
                             data = ms.ToArray();
                         }
                     }
