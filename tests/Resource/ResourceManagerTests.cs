@@ -67,6 +67,12 @@ namespace Kernel.Tests.Resource
                 Assert.Null(damaged.ManagedData);
                 Assert.Equal(EErrorType.ERROR, Assert.Single(damaged.Errors).Error);
 
+                // an empty tree file is normal: no tree and no error
+                rm.saveResource(EResourceType.CONFIG, new LumosResource("Empty.xml", Encoding.UTF8.GetBytes("<ManagedTreeData Version=\"1\"></ManagedTreeData>")));
+                var empty = rm.loadResource(EResourceAccess.READ, EResourceType.CONFIG, Tree("Empty.xml"));
+                Assert.Null(empty.ManagedData);
+                Assert.Empty(empty.Errors);
+
                 // a hand-made file with an XML declaration is still listed as a managed tree
                 rm.saveResource(EResourceType.CONFIG, new LumosResource("Declared.xml",
                     Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?>\n<ManagedTreeData Version=\"1\"><TreeItem Name=\"Root\" /></ManagedTreeData>")));

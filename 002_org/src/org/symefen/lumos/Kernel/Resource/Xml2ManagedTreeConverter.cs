@@ -109,6 +109,8 @@ namespace org.symefen.lumos.Kernel.Resource {
                                            ResourceManager.ManagerName));
                     return null;
                 }
+                if (root.ChildNodes.Count == 0)
+                    return null;
                 return GenerateManagedTree((XmlElement) root.ChildNodes[0], version, flags, errors);
             }
             // root element is always persisted but maybe empty.
