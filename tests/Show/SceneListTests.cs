@@ -19,8 +19,9 @@ namespace Kernel.Tests.Show
                 new Intelligent("Front wash"),
                 new Intelligent(3, 12),
                 new Intelligent(EPropertyType.Pan, EPropertyType.Tilt),
+                new Intelligent(new EPropertyType[0]),
             };
-            Assert.Equal(new[] { "NONE", "NAME: Front wash", "NUMBER: 3 - 12", "PROPETRTYS: Pan; Tilt" }, System.Array.ConvertAll(forms, f => f.ToString()));
+            Assert.Equal(new[] { "NONE", "NAME: Front wash", "NUMBER: 3 - 12", "PROPETRTYS: Pan; Tilt", "PROPETRTYS: " }, System.Array.ConvertAll(forms, f => f.ToString()));
 
             var serializer = new XmlSerializer(typeof(Intelligent));
             foreach (var form in forms)

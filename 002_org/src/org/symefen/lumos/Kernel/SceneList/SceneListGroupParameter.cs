@@ -146,7 +146,7 @@ namespace org.symefen.lumos.Kernel.SceneList
 					var a = new List<EPropertyType>();
 					str = str.Replace(ESceneListIntelligent.PROPETRTYS + ": ", "");
 					str = str.Replace("; ", ";");
-					var proptags = str.Split(';');
+					var proptags = str.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 					// Enum.Parse throws ArgumentException on a name that is not an EPropertyType
 					// member.
 					foreach (var proptag in proptags)
