@@ -103,7 +103,7 @@ namespace org.symefen.lumos.Kernel.Net {
 
         protected void processUdpDatagram(UdpDatagram dgram) {
             lock (listeners) {
-                foreach (var lis in listeners) {
+                foreach (var lis in listeners.ToArray()) {
                     try {
                         lis.UdpDatagramReceived(dgram);
                     } catch (Exception e) {
@@ -115,7 +115,7 @@ namespace org.symefen.lumos.Kernel.Net {
 
         protected void processUdpBytes(byte[] data) {
             lock (listeners) {
-                foreach (var lis in listeners) {
+                foreach (var lis in listeners.ToArray()) {
                     try {
                         lis.UdpBytesReceived(data);
                     } catch (Exception e) {
