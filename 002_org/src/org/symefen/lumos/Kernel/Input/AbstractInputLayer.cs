@@ -163,9 +163,9 @@ namespace org.symefen.lumos.Kernel.Input
             {
                 foreach (InputChannelMetadata metaDataChannel in _channelMetas)
                 {
-                    InputChannelMetadata banana = FindParent(metaDataChannel, id);
-                    if (banana != null)
-                        return banana;
+                    InputChannelMetadata parent = FindParent(metaDataChannel, id);
+                    if (parent != null)
+                        return parent;
                 }
             }
             return null;
@@ -244,9 +244,9 @@ namespace org.symefen.lumos.Kernel.Input
             {
                 foreach (InputChannelMetadata metadata in ChannelMetadata)
                 {
-                    InputChannelMetadata banana = getMetadata(id, metadata);
-                    if (banana != null)
-                        return banana;
+                    InputChannelMetadata found = getMetadata(id, metadata);
+                    if (found != null)
+                        return found;
                 }
             }
 
@@ -261,9 +261,9 @@ namespace org.symefen.lumos.Kernel.Input
                 return parent;
             foreach (InputChannelMetadata metadata in parent.Childs)
             {
-                InputChannelMetadata banana = getMetadata(id, metadata);
-                if (banana != null)
-                    return banana;
+                InputChannelMetadata found = getMetadata(id, metadata);
+                if (found != null)
+                    return found;
             }
             return null;
         }
