@@ -293,7 +293,7 @@ namespace DMXLIB
             {
                 return;
             }
-            if (address < 0 || address >= 512)
+            if (address < 0 || address >= LumosDMXConstants.UNIVERSE_SIZE)
             {
                 throw new ArgumentOutOfRangeException("address");
             }
@@ -319,12 +319,12 @@ namespace DMXLIB
             {
                 return;
             }
-            if (address < 0 || address >= 512)
+            if (address < 0 || address >= LumosDMXConstants.UNIVERSE_SIZE)
             {
                 throw new ArgumentOutOfRangeException("address");
             }
 
-            if (address + values.Length > 512)
+            if (address + values.Length > LumosDMXConstants.UNIVERSE_SIZE)
             {
                 throw new ArgumentOutOfRangeException("values","The address + values.length > 512");
             }
@@ -352,7 +352,7 @@ namespace DMXLIB
             {
                 return 0;
             }
-            if (address < 0 || address >= 512)
+            if (address < 0 || address >= LumosDMXConstants.UNIVERSE_SIZE)
             {
                 throw new ArgumentOutOfRangeException("address");
             }
@@ -375,12 +375,12 @@ namespace DMXLIB
             {
                 return new byte[count];
             }
-            if (address < 0 || address >= 512)
+            if (address < 0 || address >= LumosDMXConstants.UNIVERSE_SIZE)
             {
                 throw new ArgumentOutOfRangeException("address");
             }
 
-            if (address + count > 512)
+            if (address + count > LumosDMXConstants.UNIVERSE_SIZE)
             {
                 throw new ArgumentOutOfRangeException("count","The address + count > 512");
             }

@@ -18,7 +18,7 @@ namespace LoopbackDMX
         public const int HEARTBEAT_MS = 200;
 
         private readonly Dictionary<int, byte[]> _out = new Dictionary<int, byte[]>();
-        private readonly byte[] _in = new byte[512];
+        private readonly byte[] _in = new byte[LumosDMXConstants.UNIVERSE_SIZE];
         private readonly HashSet<int> _rdmPorts = new HashSet<int>();
         private readonly Timer _heartbeatTimer;
         private string _responders = string.Empty;
@@ -29,7 +29,7 @@ namespace LoopbackDMX
         {
             foreach (int port in metadata.OutputPorts)
             {
-                _out[port] = new byte[512];
+                _out[port] = new byte[LumosDMXConstants.UNIVERSE_SIZE];
             }
             _heartbeatTimer = new Timer(c =>
             {
