@@ -77,11 +77,11 @@ namespace DMXLIB
         /// </summary>
         private void interface_Disposing(object sender, EventArgs e)
         {
-            IDMXInterface changed = sender as IDMXInterface;
+            IDMXInterface disposing = sender as IDMXInterface;
 
-            if (changed != null)
+            if (disposing != null)
             {
-                OnInterfaceDisposing(changed);
+                OnInterfaceDisposing(disposing);
             }
         }
 

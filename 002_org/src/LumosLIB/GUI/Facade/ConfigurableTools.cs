@@ -18,8 +18,8 @@ namespace LumosLIB.GUI.Facade
         // The loop stops early once the intersection is empty.
         for (int i = 1; i < cfgs.Count && ret.Count > 0; i++)
         {
-          List<GenericParameter> tmp2 = cfgs[i].ConfigParameters.Where(c => !c.IsHidden).ToList();
-          ret.RemoveAll(c => !tmp2.Contains(c));
+          List<GenericParameter> visible = cfgs[i].ConfigParameters.Where(c => !c.IsHidden).ToList();
+          ret.RemoveAll(c => !visible.Contains(c));
         }
         // Only multi-item selections drop parameters that cannot be edited together; a single item
         // keeps them all.
