@@ -84,12 +84,11 @@ namespace LumosLIB.XNA {
                 using (ManagementObjectCollection gpuCollection = gpuSearcher.Get()) {
                     ManagementObject[] gpus = gpuCollection.OfType<ManagementObject>().ToArray();
                     try {
-                        String returnstring = ((String)gpus
+                        return gpus
                                           .SelectMany(c => c.Properties.OfType<PropertyData>())
                                           .Where(c => c.Name == "Description")
                                           .Select(c => c.Value)
-                                          .Implode(Environment.NewLine));
-                        return returnstring;
+                                          .Implode(Environment.NewLine);
                     }
                     finally {
                         foreach (ManagementObject gpu in gpus)
@@ -107,8 +106,7 @@ namespace LumosLIB.XNA {
         /// Lists each XNA adapter with HiDef when that profile is supported and Reach otherwise.
         /// </summary>
         public static string CheckGraphicsCardXNA() {
-            String returnstring = (GraphicsAdapter.Adapters.Select(e => (String)$"Device: {e.Description}, Profile: {(e.IsProfileSupported(GraphicsProfile.HiDef)? "HiDef" : "Reach")}").Implode(System.Environment.NewLine));
-            return returnstring;
+            return GraphicsAdapter.Adapters.Select(e => $"Device: {e.Description}, Profile: {(e.IsProfileSupported(GraphicsProfile.HiDef)? "HiDef" : "Reach")}").Implode(System.Environment.NewLine);
         }
         
     }
