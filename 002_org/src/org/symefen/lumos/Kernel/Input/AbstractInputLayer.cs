@@ -179,9 +179,9 @@ namespace org.symefen.lumos.Kernel.Input
                 return null;
             if (metadata.Childs.Any(c => c.ID.Equals(id)))
                 return metadata;
-            foreach (InputChannelMetadata temp in metadata.Childs)
+            foreach (InputChannelMetadata child in metadata.Childs)
             {
-                InputChannelMetadata neu = FindParent(temp, id);
+                InputChannelMetadata neu = FindParent(child, id);
                 if (neu != null)
                     return neu;
             }

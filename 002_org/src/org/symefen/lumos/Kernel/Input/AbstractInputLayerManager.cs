@@ -602,12 +602,11 @@ namespace org.symefen.lumos.Kernel.Input
                         return false;
                     }
                     IInputListener l = registeredInputListeners[listener.ID.ListenerID];
-                    bool l1 = l.CanAttachInputChannel(data,listener);
-                    if (!l1) {
-                        InputChannelMetadata d = FindAdapterMetadata(data, l, listener);
-                        return d != null;
+                    bool canAttach = l.CanAttachInputChannel(data,listener);
+                    if (!canAttach) {
+                        return FindAdapterMetadata(data, l, listener) != null;
                     }
-                    return l1;
+                    return canAttach;
                 }
                 return false;
             }
@@ -887,8 +886,7 @@ namespace org.symefen.lumos.Kernel.Input
             }
 
             if (meta.Parent != null) {
-                ManagedTreeItem parent = saveToManagedTree(meta.Parent, link);
-                return parent;
+                return saveToManagedTree(meta.Parent, link);
             }
             return link;
         }

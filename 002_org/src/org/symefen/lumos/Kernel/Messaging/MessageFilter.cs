@@ -161,9 +161,8 @@ namespace org.symefen.lumos.Kernel.Messaging
 
 			// Leaf negation relies on each option's opposite being its arithmetic negation, for
 			// example IN = -NOT_IN.
-			EFilterOption f2 = (EFilterOption)(-(int)a._option);
-			MessageFilter f3 = new MessageFilter(a._parameterName, f2, a._values.ToArray());
-			return f3;
+			EFilterOption negatedOption = (EFilterOption)(-(int)a._option);
+			return new MessageFilter(a._parameterName, negatedOption, a._values.ToArray());
 		}
 
 

@@ -6,13 +6,13 @@ namespace org.symefen.lumos.Kernel.Messaging.Message
 	[Serializable]
 	public class BankChangedMessage : AbstractChangedMessage
 	{
-		public BankChangedMessage(string sourceId) : this(sourceId, EChangeType.CHANGED)
+		public BankChangedMessage(string bankId) : this(bankId, EChangeType.CHANGED)
 		{
 		}
 
-		public BankChangedMessage(string sourceId, EChangeType type) : base(type)
+		public BankChangedMessage(string bankId, EChangeType type) : base(type)
 		{
-			BankID = sourceId;
+			BankID = bankId;
 		}
 
 		public readonly string BankID;

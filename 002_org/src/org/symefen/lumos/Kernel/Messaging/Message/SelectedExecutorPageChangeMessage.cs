@@ -12,10 +12,10 @@ namespace org.symefen.lumos.Kernel.Messaging.Message
 		/// <summary>
 		/// Sent only to the named session. The page ID is not part of UniqueID.
 		/// </summary>
-		public SelectedExecutorPageChangeMessage(string sessionName, string groupID, EChangeType changeType) : base(changeType)
+		public SelectedExecutorPageChangeMessage(string sessionName, string executorPageId, EChangeType changeType) : base(changeType)
 		{
 			SessionName = sessionName;
-			ExecutorPageID = groupID;
+			ExecutorPageID = executorPageId;
 			TransportType = EMessageTransportType.INCLUDE;
 			AddSessionNames(new []{ sessionName });
 		}
