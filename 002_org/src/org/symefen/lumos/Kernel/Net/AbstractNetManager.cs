@@ -218,8 +218,7 @@ namespace org.symefen.lumos.Kernel.Net {
             using (var ms = new MemoryStream()) {
                 var formatter = new BinaryFormatter();
                 formatter.Serialize(ms, datagram);
-                byte[] data = ms.ToArray();
-                return data;
+                return ms.ToArray();
             }
         }
 

@@ -45,18 +45,15 @@ namespace org.symefen.lumos.Kernel.Input.v2
                 {
                     retval = _sinks.ToList();
                 }
-                IEnumerable<IInputSink> sbs;
                 // The two locks are taken one after the other, never together, so the combined
                 // view is not one atomic snapshot.
                 lock (_sources)
                 {
-                    sbs = _sources.Where(c => c.RecievesFeedback != EFeedbackType.None).OfType<IInputSink>();
-                    retval.AddRange(sbs);
+                    retval.AddRange(_sources.Where(c => c.RecievesFeedback != EFeedbackType.None).OfType<IInputSink>());
                 }
                 // The caller gets a new list on each call; later registrations do not show up in
                 // it.
-                IEnumerable<IInputSink> ro = retval.AsReadOnly();
-                return ro;
+                return retval.AsReadOnly();
             }
         }
 
@@ -85,16 +82,13 @@ namespace org.symefen.lumos.Kernel.Input.v2
                 {
                     retval = _sources.ToList();
                 }
-                IEnumerable<IInputSource> sbs;
                 lock (_sinks)
                 {
                     // This mirrors RegisteredSinks: sinks that provide feedback and are sources
                     // too are added after the plain sources.
-                    sbs = _sinks.Where(c => c.ProvidesFeedback != EFeedbackType.None).OfType<IInputSource>();
-                    retval.AddRange(sbs);
+                    retval.AddRange(_sinks.Where(c => c.ProvidesFeedback != EFeedbackType.None).OfType<IInputSource>());
                 }
-                IEnumerable<IInputSource> ro = retval.AsReadOnly();
-                return ro;
+                return retval.AsReadOnly();
             }
         }
 
