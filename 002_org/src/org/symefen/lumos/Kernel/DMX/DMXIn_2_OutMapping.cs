@@ -61,22 +61,22 @@ namespace org.symefen.lumos.Kernel.DMX
         {
             get
             {
-                List<int> a = In.Adresses.ToList();
-                List<int> b = Out.Adresses.ToList();
+                List<int> inAddresses = In.Adresses.ToList();
+                List<int> outAddresses = Out.Adresses.ToList();
 
-                Dictionary<int, HashSet<int>> res = new Dictionary<int, HashSet<int>>(a.Count);
+                Dictionary<int, HashSet<int>> res = new Dictionary<int, HashSet<int>>(inAddresses.Count);
 
                 // A single input address fans out to every output address.
-                if (a.Count == 1)
+                if (inAddresses.Count == 1)
                 {
-                    res[a[0]] = b.ToHashSet();
+                    res[inAddresses[0]] = outAddresses.ToHashSet();
                     return res;
                 }
                 // Otherwise addresses are paired by position and the extra ones are dropped, e.g.
                 // 3 inputs and 2 outputs give 2 pairs.
-                int stopAfter = Math.Min(a.Count, b.Count);
+                int stopAfter = Math.Min(inAddresses.Count, outAddresses.Count);
                 for (int i = 0; i < stopAfter; i++)
-                    res[a[i]] = new HashSet<int> { b[i] };
+                    res[inAddresses[i]] = new HashSet<int> { outAddresses[i] };
 
                 return res;
             }
