@@ -94,17 +94,17 @@ namespace org.symefen.lumos.Kernel.Settings
 		{
 			// A null resource means this settings scope is not available; every read path then
 			// reports "not set" rather than throwing.
-			Resource.LumosResource x = getLumosResource(type);
-			if (x != null)
-				return readSetting(x, path);
+			Resource.LumosResource resource = getLumosResource(type);
+			if (resource != null)
+				return readSetting(resource, path);
 			return null;
 		}
 
 		private string[] _getSettings(ESettingsType type, string path)
 		{
-			Resource.LumosResource x = getLumosResource(type);
-			if (x != null)
-				return readSettings(x, path);
+			Resource.LumosResource resource = getLumosResource(type);
+			if (resource != null)
+				return readSettings(resource, path);
 
 			return null;
 		}
@@ -114,11 +114,7 @@ namespace org.symefen.lumos.Kernel.Settings
 		/// </summary>
 		private string _getSettingString(ESettingsType type, string path)
 		{
-			string value = _getSetting(type, path);
-			if (value != null)
-				return value;
-
-			return null;
+			return _getSetting(type, path);
 		}
 
 		private int? _getSettingInt(ESettingsType type, string path)
@@ -282,16 +278,16 @@ namespace org.symefen.lumos.Kernel.Settings
 		/// </summary>
 		private bool _setSettings(ESettingsType type, string path, string[] values)
 		{
-			Resource.LumosResource x = getLumosResource(type);
-			if (x != null)
+			Resource.LumosResource resource = getLumosResource(type);
+			if (resource != null)
 			{
 
-				string[] currValues = readSettings(x, path);
+				string[] currValues = readSettings(resource, path);
 
 				// Compares the old and new lists by content so an unchanged list is not rewritten
 				// and raises no event; readSettings returns null when the node is absent.
 				if (!currValues.EqualsContent(values))
-					if (writeSettings(x, path, values))
+					if (writeSettings(resource, path, values))
 					{
 						OnSettingChanged(new SettingChangedEventArgs(type, path, values, false));
 						return true;
@@ -303,16 +299,16 @@ namespace org.symefen.lumos.Kernel.Settings
 
 		private bool _setSetting(ESettingsType type, string path, string value)
 		{
-			Resource.LumosResource x = getLumosResource(type);
-			if (x != null)
+			Resource.LumosResource resource = getLumosResource(type);
+			if (resource != null)
 			{
-				string currValue = readSetting(x, path);
+				string currValue = readSetting(resource, path);
 
 				// object.Equals treats null and null as equal, so writing null to a missing
 				// setting returns false and raises nothing.
 				if (!object.Equals(currValue, value))
 				{
-					return writeSetting(x, path, value);
+					return writeSetting(resource, path, value);
 				}
 			}
 			return false;
@@ -323,22 +319,22 @@ namespace org.symefen.lumos.Kernel.Settings
 		/// <summary>
 		/// Each setting is a child node named by its path, holding its text under the "Value" key.
 		/// </summary>
-		private string readSetting(Resource.LumosResource x, string name)
+		private string readSetting(Resource.LumosResource resource, string name)
 		{
-			if (x.ManagedData != null)
+			if (resource.ManagedData != null)
 			{
-				Resource.ManagedTreeItem item = x.ManagedData.GetChild(name);
+				Resource.ManagedTreeItem item = resource.ManagedData.GetChild(name);
 				if (item != null)
 					return item.getValue<string>("Value");
 			}
 			return null;
 		}
 
-		private string[] readSettings(Resource.LumosResource x, string name)
+		private string[] readSettings(Resource.LumosResource resource, string name)
 		{
-			if (x.ManagedData != null)
+			if (resource.ManagedData != null)
 			{
-				Resource.ManagedTreeItem item = x.ManagedData.GetChild(name);
+				Resource.ManagedTreeItem item = resource.ManagedData.GetChild(name);
 				if (item != null)
 				{
 					List<string> rval = new List<string>();
@@ -354,15 +350,15 @@ namespace org.symefen.lumos.Kernel.Settings
 		}
 
 
-		private bool writeSetting(Resource.LumosResource x, string name, string value)
+		private bool writeSetting(Resource.LumosResource resource, string name, string value)
 		{
-			if (x.ManagedData != null)
+			if (resource.ManagedData != null)
 			{
-				Resource.ManagedTreeItem item = x.ManagedData.GetChild(name);
+				Resource.ManagedTreeItem item = resource.ManagedData.GetChild(name);
 				if (item == null)
 				{
 					item = new Resource.ManagedTreeItem(name);
-					x.ManagedData.AddChild(item);
+					resource.ManagedData.AddChild(item);
 				}
 
 				item.setValue("Value", value);
@@ -372,15 +368,15 @@ namespace org.symefen.lumos.Kernel.Settings
 			return false;
 		}
 
-		private bool writeSettings(Resource.LumosResource x, string name, string[] values)
+		private bool writeSettings(Resource.LumosResource resource, string name, string[] values)
 		{
-			if (x.ManagedData != null)
+			if (resource.ManagedData != null)
 			{
-				Resource.ManagedTreeItem item = x.ManagedData.GetChild(name);
+				Resource.ManagedTreeItem item = resource.ManagedData.GetChild(name);
 				if (item == null)
 				{
 					item = new Resource.ManagedTreeItem(name);
-					x.ManagedData.AddChild(item);
+					resource.ManagedData.AddChild(item);
 				}
 				// Existing entries are cleared first so the stored list equals values exactly
 				// rather than being appended to.
@@ -609,7 +605,7 @@ namespace org.symefen.lumos.Kernel.Settings
 				{
 					var ev = evdel(path);
 					if (ev != null)
-						return ev as object[];
+						return ev;
 				}
 			}
 
@@ -758,8 +754,7 @@ namespace org.symefen.lumos.Kernel.Settings
 				{
 					lock (_projectSettingsDefaults)
 					{
-						string v = _projectSettingsDefaults.TryGetWithDefault(meta.Path, string.Empty);
-						this.setSetting(ESettingsType.PROJECT, meta.Path, v);
+						this.setSetting(ESettingsType.PROJECT, meta.Path, _projectSettingsDefaults.TryGetWithDefault(meta.Path, string.Empty));
 					}
 				}
 			}
@@ -779,7 +774,7 @@ namespace org.symefen.lumos.Kernel.Settings
 				{
 					try
 					{
-						del((Object)this, args);
+						del(this, args);
 					}
 					catch (Exception e)
 					{
