@@ -52,7 +52,7 @@ namespace org.symefen.lumos.Kernel.Statistic
 			// is loaded, Average throws.
 			sb.AppendFormat("Average {0}: {1}", Name, FormatDoubleValue(values.Average())).AppendLine();
 			sb.AppendFormat("Maximum {0}: {1}", Name, FormatDoubleValue(_maxValue)).AppendLine();
-			sb.AppendFormat("Total {0}: {1}", Name, FormatDoubleValue(_totalValue + (double) (current != null ? current.Value : 0.0)))
+			sb.AppendFormat("Total {0}: {1}", Name, FormatDoubleValue(_totalValue + (current != null ? current.Value : 0.0)))
 				.AppendLine();
 			return sb.ToString();
 		}
@@ -121,7 +121,7 @@ namespace org.symefen.lumos.Kernel.Statistic
 			}
 
 			item.setValue("Max", _maxValue);
-			item.setValue("Total", _totalValue + (double) (current != null ? current.Value : 0.0));
+			item.setValue("Total", _totalValue + (current != null ? current.Value : 0.0));
 		}
 	}
 }
