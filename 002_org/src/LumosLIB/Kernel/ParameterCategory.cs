@@ -56,8 +56,8 @@ namespace LumosLIB.Kernel
             yield return this;
             if (SubCategory != null)
             {
-                foreach (var ParameterCategory in SubCategory.GetHierarchy())
-                    yield return ParameterCategory;
+                foreach (var category in SubCategory.GetHierarchy())
+                    yield return category;
             }
         }
 

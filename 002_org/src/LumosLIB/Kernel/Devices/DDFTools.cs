@@ -230,9 +230,9 @@ namespace LumosLIB.Kernel.Devices
                 {
                     // First "mode" child under "information"; several information blocks are
                     // flattened in document order before picking.
-                    var vendorNode = doc.DocumentElement.ChildNodes.GetChildNodes().Where(c => c.Name.EqualsIgnoreCase("information", true)).SelectMany(c => c.ChildNodes.GetChildNodes()).Where(c => c.Name.EqualsIgnoreCase("mode", true)).FirstOrDefault();
-                    if (vendorNode != null)
-                        return vendorNode.InnerText ?? string.Empty;
+                    var modeNode = doc.DocumentElement.ChildNodes.GetChildNodes().Where(c => c.Name.EqualsIgnoreCase("information", true)).SelectMany(c => c.ChildNodes.GetChildNodes()).Where(c => c.Name.EqualsIgnoreCase("mode", true)).FirstOrDefault();
+                    if (modeNode != null)
+                        return modeNode.InnerText ?? string.Empty;
                 }
             }
             catch

@@ -285,8 +285,8 @@ namespace LumosLIB.Kernel.FilterGraph {
                 IGraphNode conv = new Convert2DoubleArray(new GraphNodeID(g.ID, Guid.NewGuid().ToString()));
                 g.AddNode(conv);
                 //Convert the Input to a double array
-                var convPortIO = conv.Ports.Single(c => c.IO == EGraphPort.INPUT);
-                g.AddConnection(g.Input.Ports.Single().ID, convPortIO.ID);
+                var convInputPort = conv.Ports.Single(c => c.IO == EGraphPort.INPUT);
+                g.AddConnection(g.Input.Ports.Single().ID, convInputPort.ID);
                 //Apply a Schmitttrigger
                 var schmitt = new Schmitttrigger(new GraphNodeID(g.ID, Guid.NewGuid().ToString()));
                 g.AddNode(schmitt);
@@ -297,8 +297,8 @@ namespace LumosLIB.Kernel.FilterGraph {
                 g.AddNode(conv);
                 LinkSingleNodes(g, schmitt, conv);
                 //Link with Output
-                var convPortOL = conv.Ports.Single(c => c.IO == EGraphPort.OUTPUT);
-                g.AddConnection(convPortOL.ID, g.Output.Ports.Single().ID);
+                var convOutputPort = conv.Ports.Single(c => c.IO == EGraphPort.OUTPUT);
+                g.AddConnection(convOutputPort.ID, g.Output.Ports.Single().ID);
                 
                 return g;
             }

@@ -87,12 +87,12 @@ namespace LumosLIB.Kernel.Scene.Fanning
             set { 
                 _fanningValuesArray = value;
 
-                var objA = _parameterValues;
+                var oldParameterValues = _parameterValues;
 
                 this._parameterValues = new string[value.Length];
 
-                if(objA != null)
-                    Array.Copy(objA,this._parameterValues,Math.Min(objA.Length,this._parameterValues.Length));
+                if(oldParameterValues != null)
+                    Array.Copy(oldParameterValues,this._parameterValues,Math.Min(oldParameterValues.Length,this._parameterValues.Length));
                 
             }
         }

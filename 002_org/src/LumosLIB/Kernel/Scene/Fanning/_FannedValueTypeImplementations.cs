@@ -194,7 +194,7 @@ namespace LumosLIB.Kernel.Scene.Fanning {
         /// </summary>
         protected Abstract2DFannedValue(FannedValueCreationContext ctx, Func<double, double, T> createNew): base(ctx, (c, t) => Abstract2DFannedValue<T>.convertToT(c, createNew, t)) { }
         private static T convertToT(object o, Func<double, double, T> createNew, FannedValueCreationContext ctx) {
-            if (o is T values) return values;
+            if (o is T value) return value;
             if (o is string s) {
                 // Text input must be exactly two parts split by ';' and parsed with the invariant
                 // culture, for example "1.5;2" gives (1.5, 2). One part or three parts throw
