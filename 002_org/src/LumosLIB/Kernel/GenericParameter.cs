@@ -93,13 +93,12 @@ namespace LumosLIB.Kernel
             if (obj is GenericParameter)
             {
                 var b = (GenericParameter)obj;
-                var eq = GetType() == b.GetType() &&
+                return GetType() == b.GetType() &&
                        Equals(Name, b.Name) &&
                        Equals(DisplayName, b.DisplayName) &&
                        Equals(ParameterType, b.ParameterType) &&
                        Options == b.Options &&
                        Equals(Category, b.Category);
-                return eq;
             }
             return false;
         }

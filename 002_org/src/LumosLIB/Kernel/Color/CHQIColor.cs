@@ -485,7 +485,7 @@ namespace LumosLIB.Kernel.Color
         // NormAlphaQuality (0x1001) and ColorPlane (0x100B) both include bit 0x1, so either one
         // switches on the check above.
         if (!flags.HasFlag(Conversion.NormAlphaQuality) || qual > 1.02)
-          return 0;
+          return CLR_NONE;
       }
       if (i.Equals(0))
         return 0xff000000;
@@ -620,10 +620,10 @@ namespace LumosLIB.Kernel.Color
       uint A, R, G, B;
       // 255.1 makes 1.0 reach 255 despite rounding, and Min guards against going over the 8-bit
       // field.
-      A = (uint)Math.Min((uint)(fAlpha * 255.1), 0xff);
-      R = (uint)Math.Min((uint)(fRed * 255.1), 0xff);
-      G = (uint)Math.Min((uint)(fGreen * 255.1), 0xff);
-      B = (uint)Math.Min((uint)(fBlue * 255.1), 0xff);
+      A = Math.Min((uint)(fAlpha * 255.1), 0xff);
+      R = Math.Min((uint)(fRed * 255.1), 0xff);
+      G = Math.Min((uint)(fGreen * 255.1), 0xff);
+      B = Math.Min((uint)(fBlue * 255.1), 0xff);
 
       // The channels are packed as 0xAARRGGBB.
       B += (G << 8) + (R << 16) + (A << 24);

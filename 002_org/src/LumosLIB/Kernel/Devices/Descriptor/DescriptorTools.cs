@@ -81,9 +81,7 @@ namespace LumosLIB.Kernel.Devices.Descriptor
             if (beam == null)
                 throw new ArgumentNullException("beam");
 
-            var descriptor = new DeviceBeamDescriptor(beam.ID, beam.Name, beam.BeamNumber);
-
-            return descriptor;
+            return new DeviceBeamDescriptor(beam.ID, beam.Name, beam.BeamNumber);
         }
     }
 }

@@ -133,8 +133,7 @@ namespace LumosLIB.Kernel.FilterGraph.Graph
 
         private IGraphEdge GetEdge(GraphPortID outputPort, GraphPortID inputPort)
         {
-            var result = Edges.Where(c => c.Output.ID.Equals(outputPort)).FirstOrDefault(c => c.Input.ID.Equals(inputPort));
-            return result;
+            return Edges.Where(c => c.Output.ID.Equals(outputPort)).FirstOrDefault(c => c.Input.ID.Equals(inputPort));
         }
 
         public string ID { get { return id; } }
@@ -229,7 +228,6 @@ namespace LumosLIB.Kernel.FilterGraph.Graph
 
         public bool RemoveNode(IGraphNode node)
         {
-            bool removed;
             lock (_nodes)
                 lock (_edges)
                 {
@@ -244,8 +242,7 @@ namespace LumosLIB.Kernel.FilterGraph.Graph
                             RemoveEdge(edge);
                         }
                     }
-                    removed = _nodes.Remove(node);
-                    return removed;
+                    return _nodes.Remove(node);
                 } 
         }
 

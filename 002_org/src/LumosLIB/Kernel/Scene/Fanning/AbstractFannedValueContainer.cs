@@ -545,9 +545,7 @@ namespace LumosLIB.Kernel.Scene.Fanning
 
             FannedValueCreationContext ctx = otherValues.Count > 1 ? new FannedValueCreationContext(Operator, values.ToArray(), EUiValueType.Intensity) : new FannedValueCreationContext(string.Empty, otherValues.ToArray(), EUiValueType.Intensity);
 
-            NumericFannedValue ret = new NumericFannedValue(ctx);
-
-            return ret;
+            return new NumericFannedValue(ctx);
         }
     }
 }

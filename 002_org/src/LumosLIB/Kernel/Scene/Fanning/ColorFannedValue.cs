@@ -153,7 +153,7 @@ namespace LumosLIB.Kernel.Scene.Fanning
 
         public ILumosValue Clone()
         {
-            FannedValueCreationContext ctx = new FannedValueCreationContext(Operator, Values.Select(c => (ILumosValue)c.Clone()).ToArray(), ValueType);
+            FannedValueCreationContext ctx = new FannedValueCreationContext(Operator, Values.Select(c => c.Clone()).ToArray(), ValueType);
 
             return new ColorFannedValue(ctx);
         }

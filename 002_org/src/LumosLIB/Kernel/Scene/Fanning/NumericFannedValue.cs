@@ -66,9 +66,7 @@ namespace LumosLIB.Kernel.Scene.Fanning
                 FannedValueCreationContext ctx = new FannedValueCreationContext(
                     string.IsNullOrEmpty(Operator) ? ">" : Operator,
                     cast.Cast<object>().ToArray(), ValueType);
-                NumericFannedValue value = new NumericFannedValue(ctx);
-
-                return value;
+                return new NumericFannedValue(ctx);
             }
 
             // With fewer than two values there is no spread to widen, so this returns an unchanged

@@ -348,7 +348,7 @@ namespace LumosLIB.Kernel.Scene.Fanning {
             if (!string.IsNullOrEmpty(value.Operator) || (value.HB != value.LB)) throw new InvalidCastException();
             // ReSharper disable once PossibleInvalidOperationException
             if (value.HB.MinValue == null) throw new InvalidCastException();
-            return (double)value.HB.MinValue.Value;
+            return value.HB.MinValue.Value;
         }
 
         bool ILumosValue.EqualsBaseValue(ILumosValue baseValue) => this.EqualsBaseValue(baseValue);

@@ -69,13 +69,11 @@ namespace LumosLIB.Kernel.FilterGraph.Nodes.Worker
 			if( value is object[] )
 			{
 				//ahh Array mit Werten, bisschen schippen ...
-				 var result = ((object[])value)
+				 return ((object[])value)
 					.Select( c => ConvertToDoubleArray(c))
 					.NotNull()
 				 	.SelectMany( c => c )
 					 .ToArray();
-				
-				return result;
 			}
 			
 			if( LumosTools.IsNumeric( value )) {
