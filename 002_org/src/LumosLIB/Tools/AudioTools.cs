@@ -121,11 +121,11 @@ namespace LumosLIB.Tools
 
           // 32-bit float audio (an MP3 decoded by NLayer) is read as 16-bit PCM like the rest.
           WaveStream source = reader.WaveFormat.Encoding == WaveFormatEncoding.IeeeFloat ? (WaveStream)new Wave32To16Stream(reader) : reader;
-          int bytesPerReadingLoop = 24;
+          int framesPerBlock = 24;
           // Bytes per frame. For example, 16-bit stereo gives 2 * 2 = 4, so each read asks for 24
           // * 4 = 96 bytes.
-          int readSize = source.WaveFormat.BitsPerSample / 8 * (channelInformations.Channels);
-          byte[] buffer = new byte[bytesPerReadingLoop * readSize];
+          int bytesPerFrame = source.WaveFormat.BitsPerSample / 8 * (channelInformations.Channels);
+          byte[] buffer = new byte[framesPerBlock * bytesPerFrame];
           double progressed = 0;
 
           while (true)

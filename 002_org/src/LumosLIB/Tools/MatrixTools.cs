@@ -23,7 +23,7 @@ namespace LumosLIB.Tools
             }
             else
             {
-                Color[,] cols = new Color[input.Rows, input.Columns];
+                Color[,] colors = new Color[input.Rows, input.Columns];
 
                 // Copies every cell into a Rows × Columns array; the loop order does not affect
                 // the result.
@@ -31,11 +31,11 @@ namespace LumosLIB.Tools
                 {
                     for (int col = input.Columns - 1; col >= 0; col--)
                     {
-                        cols[row, col] = input[row, col];
+                        colors[row, col] = input[row, col];
                     }
                 }
 
-                return Matrix.FromColors(cols);
+                return Matrix.FromColors(colors);
             }
         }
 
@@ -78,11 +78,11 @@ namespace LumosLIB.Tools
                         // The vertical strip also runs through the horizontal border below,
                         // filling the square where the two strips cross. The last row has no
                         // border below, so there it is only pixelHeight.
-                        int xEnd = row < m.Rows - 1 ? boarderWidth + pixelHeight : pixelHeight;
+                        int stripHeight = row < m.Rows - 1 ? boarderWidth + pixelHeight : pixelHeight;
                         // The last column gets no vertical strip to its right.
                         for (int bX = 0; bX < boarderWidth && col < m.Columns - 1; bX++)
                         {
-                            for (int y = 0; y < xEnd; y++)
+                            for (int y = 0; y < stripHeight; y++)
                             {
                                 b.SetPixel(col * (pixelWidth + boarderWidth) + pixelWidth + bX, row * (pixelHeight + boarderWidth) + y, Color.White);
                             }
@@ -189,7 +189,7 @@ namespace LumosLIB.Tools
                             var ringSegments = r[ringZeroIndex];
                             // Angle covered by one segment. Example: 12 segments give π / 6, 30
                             // degrees each.
-                            var ringAngleFactor = (double)Math.PI * 2d / ringSegments;
+                            var ringAngleFactor = Math.PI * 2d / ringSegments;
 
                             double angle;
                             // Atan2 takes x and y swapped, so the angle is measured from the
@@ -207,11 +207,11 @@ namespace LumosLIB.Tools
                                 angle = Math.Atan2(-(drawCol - center.X), -(drawRow - center.Y)) + Math.PI;
                             }
                             // 本环的角度偏移 [< 2PI]
-                            var ringOffsetm = r.AngleOffsets[ringZeroIndex] * Math.PI / 180d;
+                            var ringOffsetRadians = r.AngleOffsets[ringZeroIndex] * Math.PI / 180d;
                             // Rotates the ring so segment 0 starts AngleOffsets degrees clockwise
                             // from the top. One wrap of 2π keeps the angle in range only for
                             // offsets from 0 to 360 degrees.
-                            angle -= ringOffsetm;
+                            angle -= ringOffsetRadians;
                             if (angle < 0)
                                 angle += Math.PI * 2;
 

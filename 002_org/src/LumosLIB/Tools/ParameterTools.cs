@@ -187,12 +187,12 @@ namespace LumosLIB.Tools
                 managedParameterItem.setValue< String >( "Name", p.Name );
 
                 // For enum values we need a special way to save it
-                ParameterValueContainer mtv = value as ParameterValueContainer;
+                ParameterValueContainer valueContainer = value as ParameterValueContainer;
                 // Enum options are stored by ID under "ValueID" so loading does not depend on the
                 // stored object or its display text.
-                if ( mtv != null )
+                if ( valueContainer != null )
                 {
-                    managedParameterItem.setValue< String >( "ValueID", mtv.ID );
+                    managedParameterItem.setValue< String >( "ValueID", valueContainer.ID );
                 }
                 else
                 {
