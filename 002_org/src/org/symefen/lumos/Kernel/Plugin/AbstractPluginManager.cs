@@ -259,10 +259,10 @@ namespace org.symefen.lumos.Kernel.Plugin
                 uint value = item.getValue<uint>("DeviceID");
                 // A stored ID is reused only if its high byte is 0xDC. Otherwise a new one is
                 // generated.
-                if ((byte) (value >> 24) == 0xDC)
+                if ((byte) (value >> 24) == LumosConstants.SYMEFEN3_DEVICE_ID_PREFIX)
                 {
                     create = false;
-                    _rdmUid.Value = new RDMUID((ushort) 0x02B0, value);
+                    _rdmUid.Value = new RDMUID(LumosConstants.DMXCP_MANUFACTURER_ID, value);
                     log.Debug("Loaded RDM UID: {0}", BrisaBexRDMUID);
                 }
                 else
@@ -276,8 +276,8 @@ namespace org.symefen.lumos.Kernel.Plugin
                 var r = new Random();
                 // 24 random low bits, with the fixed 0xDC high byte on top.
                 uint value = (uint) r.Next(1<<24);
-                value |= 0xDC000000;
-                _rdmUid.Value = new RDMUID((ushort) 0x02B0, value);
+                value |= (uint) LumosConstants.SYMEFEN3_DEVICE_ID_PREFIX << 24;
+                _rdmUid.Value = new RDMUID(LumosConstants.DMXCP_MANUFACTURER_ID, value);
                 log.Info("Generated RDM UID: {0}", BrisaBexRDMUID);
             }
         }
@@ -1867,10 +1867,10 @@ namespace org.symefen.lumos.Kernel.Plugin
                         continue;
 
                     int port = sub.getValue<int>("Port");
-                    var meta2 = interf.Metadata.PortMetadata.FirstOrDefault(c => c.Port == port);
-                    if (meta2 == null) continue;
+                    var portMeta = interf.Metadata.PortMetadata.FirstOrDefault(c => c.Port == port);
+                    if (portMeta == null) continue;
 
-                    if (meta2.IsInput)
+                    if (portMeta.IsInput)
                     {
                         if (sub.hasValue<DMXAddress>("InputAddress"))
                         {
@@ -1882,7 +1882,7 @@ namespace org.symefen.lumos.Kernel.Plugin
                             interf.SetInputState(port, true);
                     }
 
-                    if (meta2.IsOutput)
+                    if (portMeta.IsOutput)
                     {
                         if (sub.hasValue<DMXAddress>("OutputAddress"))
                         {
@@ -1935,7 +1935,7 @@ namespace org.symefen.lumos.Kernel.Plugin
                     }
 
                     //Get Port Metadata
-                    List<DMXPortMetadata> meta = new List<DMXPortMetadata>();
+                    List<DMXPortMetadata> portMetadata = new List<DMXPortMetadata>();
                     Dictionary<int, OfflineDMXInterfacePortSettings> outp =
                         new Dictionary<int, OfflineDMXInterfacePortSettings>();
                     Dictionary<int, OfflineDMXInterfacePortSettings> inp =
@@ -1945,7 +1945,7 @@ namespace org.symefen.lumos.Kernel.Plugin
                     {
                         DMXPortMetadata m = DMXPortMetadataFromManagedTree(portTree);
                         if (m == null) continue;
-                        meta.Add(m);
+                        portMetadata.Add(m);
 
                         if (m.IsOutput)
                         {
@@ -1972,17 +1972,17 @@ namespace org.symefen.lumos.Kernel.Plugin
                         }
                     }
 
-                    var meta2 = new DMXInterfaceMetadata(node.getValue<string>("VendorID"), node.getValue<string>("ModelID"),
+                    var interfaceMetadata = new DMXInterfaceMetadata(node.getValue<string>("VendorID"), node.getValue<string>("ModelID"),
                                 node.getValue<string>("SerialNr"),
                                 node.getValue<string>("Vendor"), node.getValue<string>("Model"), string.Empty,
-                                meta.AsReadOnly(), false, node.hasValue<bool>("IsGeneric") && node.getValue<bool>("IsGeneric"));
+                                portMetadata.AsReadOnly(), false, node.hasValue<bool>("IsGeneric") && node.getValue<bool>("IsGeneric"));
                     if (node.hasValue<int>("Instance"))
-                        meta2.GenericInstanceNumber = node.getValue<int>("Instance");
+                        interfaceMetadata.GenericInstanceNumber = node.getValue<int>("Instance");
 
                     if (node.hasValue<bool>("HasRDM"))
-                        meta2.HasRDM = node.getValue<bool>("HasRDM");
+                        interfaceMetadata.HasRDM = node.getValue<bool>("HasRDM");
 
-                    offlineInterfaces[id] = new OfflineDMXInterfaceMetadata(meta2,
+                    offlineInterfaces[id] = new OfflineDMXInterfaceMetadata(interfaceMetadata,
                         node.hasValue<bool>("Enabled") && node.getValue<bool>("Enabled"), outp, inp);
                 }
             }
