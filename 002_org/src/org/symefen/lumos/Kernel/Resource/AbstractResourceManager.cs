@@ -392,27 +392,27 @@ namespace org.symefen.lumos.Kernel.Resource {
 			}
 
 			foreach(IResourceProvider provider in ResourceProviders) {
-				ReadOnlyCollection<LumosDataMetadata> abt = provider.allResources(type);
-				if(abt != null && abt.Count > 0) {
-					res.AddRange(abt);
-					if(singleLog.IsDebugEnabled) singleLog.Debug($@"ResourceProvider {provider.Name} added {abt.Count} resources of Type {type}.");
+				ReadOnlyCollection<LumosDataMetadata> providerResources = provider.allResources(type);
+				if(providerResources != null && providerResources.Count > 0) {
+					res.AddRange(providerResources);
+					if(singleLog.IsDebugEnabled) singleLog.Debug($@"ResourceProvider {provider.Name} added {providerResources.Count} resources of Type {type}.");
 				}
 			}
 
-			IEnumerable<LumosDataMetadata> ff = res;
+			IEnumerable<LumosDataMetadata> resources = res;
 
 			// Unlike the exists and load paths, every interceptor runs here in turn and each one
 			// receives the list already replaced by the previous one.
 			foreach(IResourceInterceptor interceptor in ResourceInterceptors) {
-				if(interceptor.InterceptAllResources(type, ff, out ir)) {
-					ff = ir;
-					if(singleLog.IsDebugEnabled) singleLog.Debug($@"ResourceInterceptor {interceptor.Name} replaced resource list with new one with {ff.Count()} items.");
+				if(interceptor.InterceptAllResources(type, resources, out ir)) {
+					resources = ir;
+					if(singleLog.IsDebugEnabled) singleLog.Debug($@"ResourceInterceptor {interceptor.Name} replaced resource list with new one with {resources.Count()} items.");
 				}
 			}
 
 			// The chain is materialised once so lazy results from interceptors are evaluated a
 			// single time and callers get a fixed snapshot.
-			return ff.ToList().AsReadOnly();
+			return resources.ToList().AsReadOnly();
 		}
 
 		protected virtual IEnumerable<LumosDataMetadata> allResourcesInternal(EResourceDataType type) {
