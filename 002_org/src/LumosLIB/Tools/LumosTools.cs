@@ -535,8 +535,8 @@ namespace LumosLIB.Tools
 					// suffix is then removed before matching.
 					if (s.Contains(" ") && s.Contains(":"))
 					{
-						String[] times = s.Split(' ');
-						String[] cv = times[1].Split(':');
+						String[] words = s.Split(' ');
+						String[] cv = words[1].Split(':');
 						count = cv[1].Replace("}", "");
 
 						//check if count is valid formula
@@ -547,7 +547,7 @@ namespace LumosLIB.Tools
 						CalculationEngine engine = new CalculationEngine();
 						double value = engine.Calculate("x" + count, vars);
 
-						test = String.Format("{0} {1}{2}", times[0], cv[0], "}");
+						test = String.Format("{0} {1}{2}", words[0], cv[0], "}");
 					}
 
 					Regex rx = new Regex(LumosTools.PARAMETER_REGEX, RegexOptions.IgnoreCase);
@@ -2048,26 +2048,26 @@ namespace LumosLIB.Tools
 						string genre = string.Empty;
 
 						// ID3v1 is preferred; ID3v2 is read only when no v1 tag exists.
-						var mod = new ID3File(fs);
+						var id3File = new ID3File(fs);
 
-						if (mod.ID3v1Tag != null)
+						if (id3File.ID3v1Tag != null)
 						{
-							title = mod.ID3v1Tag.Title;
-							artists = mod.ID3v1Tag.Artist;
-							album = mod.ID3v1Tag.Album;
-							year = mod.ID3v1Tag.Year;
-							comment = mod.ID3v1Tag.Comment;
-							genre = mod.ID3v1Tag.Genre.ToString();
+							title = id3File.ID3v1Tag.Title;
+							artists = id3File.ID3v1Tag.Artist;
+							album = id3File.ID3v1Tag.Album;
+							year = id3File.ID3v1Tag.Year;
+							comment = id3File.ID3v1Tag.Comment;
+							genre = id3File.ID3v1Tag.Genre.ToString();
 						}
-						else if (mod.ID3v2Tag != null) //when Version 1 doesn't exist
+						else if (id3File.ID3v2Tag != null) //when Version 1 doesn't exist
 						{
 							// A frame missing from the tag becomes null here and is skipped below.
-							var frameTitle = ((MultiStringTextFrame)mod.ID3v2Tag.Frames["TIT2"]);
-							var frameArtists = ((MultiStringTextFrame)mod.ID3v2Tag.Frames["TPE1"]);
-							var frameAlbum = ((MultiStringTextFrame)mod.ID3v2Tag.Frames["TALB"]);
-							var frameYear = ((MultiStringTextFrame)mod.ID3v2Tag.Frames["TYER"]);
-							var frameGenre = ((MultiStringTextFrame)mod.ID3v2Tag.Frames["TCON"]);
-							var frameComment = ((CommentAndLyricsFrame)mod.ID3v2Tag.Frames["COMM"]);
+							var frameTitle = ((MultiStringTextFrame)id3File.ID3v2Tag.Frames["TIT2"]);
+							var frameArtists = ((MultiStringTextFrame)id3File.ID3v2Tag.Frames["TPE1"]);
+							var frameAlbum = ((MultiStringTextFrame)id3File.ID3v2Tag.Frames["TALB"]);
+							var frameYear = ((MultiStringTextFrame)id3File.ID3v2Tag.Frames["TYER"]);
+							var frameGenre = ((MultiStringTextFrame)id3File.ID3v2Tag.Frames["TCON"]);
+							var frameComment = ((CommentAndLyricsFrame)id3File.ID3v2Tag.Frames["COMM"]);
 
 							if (frameTitle != null) title = frameTitle.Text;
 							if (frameArtists != null) artists = frameArtists.Text;

@@ -25,11 +25,11 @@ namespace LumosLIB.Tools
                 var vendorLists = VendorFilePairs;
                 _colorDict = new Dictionary<string, Dictionary<string, EnumColor>>();
 
-                foreach (var colorStringSet in vendorLists)
+                foreach (var vendorList in vendorLists)
                 {
                     var colorDict = new Dictionary<string, EnumColor>();
-                    _colorDict[colorStringSet.Left] = colorDict;
-                    var content = colorStringSet.Right;
+                    _colorDict[vendorList.Left] = colorDict;
+                    var content = vendorList.Right;
                     foreach (var enumColor in ParseColorsFromCSV(content))
                     {
                         // Ids are stored in lower case, so lookups ignore case.
@@ -37,11 +37,11 @@ namespace LumosLIB.Tools
                         // If an id repeats within one list, the first entry is kept and the later
                         // ones are only logged.
                         if (colorDict.ContainsKey(idLower))
-                            log.Error("Duplicate Key: {0} in vendor list {1}",idLower,colorStringSet.Left);
+                            log.Error("Duplicate Key: {0} in vendor list {1}",idLower,vendorList.Left);
                         else 
                             colorDict.Add(idLower, enumColor);
                     }
-                    log.Info("{0} colors loaded from vendor list {1}.",colorDict.Count,colorStringSet.Left);
+                    log.Info("{0} colors loaded from vendor list {1}.",colorDict.Count,vendorList.Left);
                 }
                 
                 log.Info("{0} colors loaded from {1} vendor lists.",_colorDict.Values.Sum(c => c.Count),_colorDict.Count);

@@ -253,9 +253,9 @@ namespace LumosLIB.Tools.XML
             if (propertyCount != 1 || fieldCount != 1)
                 return;
 
-            XElement removedChildren = new XElement(e);
-            removedChildren.RemoveNodes();
-            throw new ArgumentException("The Enumerable Tag provided is Invalid: " + removedChildren);
+            XElement tagWithoutChildren = new XElement(e);
+            tagWithoutChildren.RemoveNodes();
+            throw new ArgumentException("The Enumerable Tag provided is Invalid: " + tagWithoutChildren);
         }
 
         private void CheckAttributeNode(XElement e)
@@ -274,9 +274,9 @@ namespace LumosLIB.Tools.XML
 
             // Children are stripped so the exception message shows just the offending tag and its
             // attributes.
-            XElement removedChildren = new XElement(e);
-            removedChildren.RemoveNodes();
-            throw new ArgumentException("The Attribute Tag provided is Invalid: " + removedChildren);
+            XElement tagWithoutChildren = new XElement(e);
+            tagWithoutChildren.RemoveNodes();
+            throw new ArgumentException("The Attribute Tag provided is Invalid: " + tagWithoutChildren);
         }
 
         private IEnumerable<XElement> getChildNodesInLumosNamespace(XElement root)
