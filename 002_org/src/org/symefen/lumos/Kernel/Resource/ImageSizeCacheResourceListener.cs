@@ -22,7 +22,6 @@ namespace org.symefen.lumos.Kernel.Resource {
 		private readonly BlockingCollection<Pair<EResourceDataType, string>> imageSizeQueue = new BlockingCollection<Pair<EResourceDataType, string>>();
 		private readonly IResourceManager _manager;
 		private readonly ResourceExtensionFilter filter = ResourceExtensionFilter.CreateDefault();
-		private Task watchTask;
 		private bool running = true;
 		private bool restartWatch = false;
 		private bool watchRunning = true;
@@ -36,7 +35,7 @@ namespace org.symefen.lumos.Kernel.Resource {
 			worker.Priority = ThreadPriority.Lowest;
 			worker.Start();
 
-			watchTask = Task.Run(() => WatchImages());
+			Task.Run(() => WatchImages());
 		}
 
 		/// <summary>
@@ -107,7 +106,7 @@ namespace org.symefen.lumos.Kernel.Resource {
 							// For the the case that the initial scanning process is already running.
 							if (!watchRunning) {
 								watchRunning = true;
-								watchTask = Task.Run(() => WatchImages());
+								Task.Run(() => WatchImages());
 							} else {
 								restartWatch = true;
 							}
