@@ -85,10 +85,10 @@ namespace LumosLIB.XNA {
                     ManagementObject[] gpus = gpuCollection.OfType<ManagementObject>().ToArray();
                     try {
                         return gpus
-                                          .SelectMany(c => c.Properties.OfType<PropertyData>())
-                                          .Where(c => c.Name == "Description")
-                                          .Select(c => c.Value)
-                                          .Implode(Environment.NewLine);
+                            .SelectMany(c => c.Properties.OfType<PropertyData>())
+                            .Where(c => c.Name == "Description")
+                            .Select(c => c.Value)
+                            .Implode(Environment.NewLine);
                     }
                     finally {
                         foreach (ManagementObject gpu in gpus)
