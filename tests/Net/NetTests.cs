@@ -84,6 +84,15 @@ namespace Kernel.Tests.Net
                 Assert.True(listener.Datagrams.TryTake(out var dgram, 5000));
                 Assert.Equal("LUMOS_SERVER", dgram.Info);
 
+                // a datagram carrying a type that a UdpDatagram is not made of is not built; its bytes still arrive
+                using (var ms = new MemoryStream())
+                {
+                    new BinaryFormatter().Serialize(ms, new UdpDatagram("LUMOS_SERVER", kernel.SystemInfo, new System.Collections.Generic.List<int> { 1 }));
+                    SendToLoopback(ms.ToArray(), port);
+                }
+                Assert.True(listener.Bytes.TryTake(out bytes, 5000));
+                Assert.False(listener.Datagrams.TryTake(out dgram, 1000));
+
                 Assert.True(net.deregisterNetListener(listener, port));
                 SendToLoopback(data, port);
                 Assert.False(listener.Bytes.TryTake(out bytes, 1000));

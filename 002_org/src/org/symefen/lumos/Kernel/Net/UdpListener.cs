@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using LumosLIB.Kernel.Log;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using LumosLIB.Tools;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using org.symefen.lumos.Kernel.Run;
 
 namespace org.symefen.lumos.Kernel.Net {
     public class UdpListener : IDisposable {
@@ -66,7 +69,7 @@ namespace org.symefen.lumos.Kernel.Net {
         private void listenerThreadRun() {
 
             var endPoint = new IPEndPoint(IPAddress.Any, 0);
-            var formatter = new BinaryFormatter();
+            var formatter = new BinaryFormatter { Binder = new DatagramBinder() };
             while (!IsDisposed) {
                 while (listener.Available > 0) {
                     //in this block UDP Datagrams are received and distributed
@@ -98,6 +101,24 @@ namespace org.symefen.lumos.Kernel.Net {
             try {
                 listener.Dispose();
             } catch {
+            }
+        }
+
+        /// <summary>
+        /// Datagrams come from any host on the network, so the formatter may build only the types
+        /// that a UdpDatagram is made of; any other type fails the deserialization.
+        /// </summary>
+        private sealed class DatagramBinder : SerializationBinder {
+            private static readonly Type[] allowedTypes = {
+                typeof(UdpDatagram), typeof(LumosSystemInfo), typeof(LumosProgrammName), typeof(LumosVersion),
+                typeof(ESystemType), typeof(string[]), typeof(DateTime?)
+            };
+
+            public override Type BindToType(string assemblyName, string typeName) {
+                Type type = allowedTypes.FirstOrDefault(c => c.FullName == typeName);
+                if (type == null)
+                    throw new SerializationException("Type not allowed in a UdpDatagram: " + typeName);
+                return type;
             }
         }
 
