@@ -74,6 +74,11 @@ namespace Kernel.Tests.Show
             Assert.True(rest.IsPropertyIncluded("pan"));
             Assert.False(rest.IsPropertyIncluded("devDim"));
             Assert.False(rest.IsPropertyIncluded("dim"));
+
+            // a source that matches no included ID is handed on to the remainder
+            var otherSource = new PropertyValueSource("s3", "Other", EPropertyValueSourceType.SCENE) { DeviceID = "dev9", PropertyID = "pan", DevicePropertyID = "pan" };
+            filter.DestinationSources = new[] { groupSource, otherSource };
+            Assert.Same(otherSource, filter.SplitByDestinationSources().Last().DestinationSources.Single());
         }
 
         [Fact]

@@ -70,6 +70,7 @@ namespace LumosLIB.GUI.Windows.Programmer
             for (int i = copyOfDestinationSources.Count - 1; i >= 0; i--)
             {
                 var v = copyOfDestinationSources[i];
+                var matched = false;
                 if (v.PropertyID == null)
                     continue;
 
@@ -88,6 +89,7 @@ namespace LumosLIB.GUI.Windows.Programmer
 
                         copyOfGroupIDs.Remove(v.GroupID);
                         copyOfPropertyIDs.Remove(v.PropertyID);
+                        matched = true;
                     }
                 }
 
@@ -101,12 +103,13 @@ namespace LumosLIB.GUI.Windows.Programmer
 
                         copyOfDeviceIDs.Remove(v.DeviceID);
                         copyOfPropertyIDs.Remove(v.DevicePropertyID);
+                        matched = true;
                     }
                 }
 
-                // Every visited source is removed whether it matched or not, so this list ends up
-                // empty after the loop.
-                copyOfDestinationSources.RemoveAt(i);
+                // A matched source has its own filter now; unmatched ones are left for the remainder.
+                if (matched)
+                    copyOfDestinationSources.RemoveAt(i);
             }
 
             // No remainder filter is made unless at least one property and at least one device or
@@ -115,8 +118,8 @@ namespace LumosLIB.GUI.Windows.Programmer
                 yield break;
 
             var r = new ProgrammerFilterPredicate(SessionName, copyOfDeviceIDs, copyOfGroupIDs, copyOfPropertyIDs);
-            // A single leftover source would be handed to the remainder filter. Otherwise,
-            // including after a full loop, the remainder gets null.
+            // A single leftover source is handed to the remainder filter. Otherwise the remainder
+            // gets null.
             r.DestinationSources = copyOfDestinationSources.Count == 1 ? copyOfDestinationSources.ToArray() : null;
             yield return r;
         }
