@@ -131,6 +131,7 @@ namespace Kernel.Tests.Show
             public override string DisplayName { get; set; }
             public override bool CanDrop(params IProjectExplorerNode[] nodes) { return CanDrop<Node>(nodes); }
             public void Add(IProjectExplorerNode node) { AddSubNode(node); }
+            public void Insert(int index, IProjectExplorerNode node) { AddSubNode(index, node); }
         }
 
         [Fact]
@@ -153,6 +154,10 @@ namespace Kernel.Tests.Show
 
             Assert.True(show.MoveSubNode(0, n1));
             Assert.Equal(new[] { "n1", "n10", "n2" }, show.SubNodes.Select(n => n.ID));
+            var n0 = new Node("n0", "Item 0");
+            show.Insert(1, n0);
+            Assert.Equal(new[] { "n1", "n0", "n10", "n2" }, show.SubNodes.Select(n => n.ID));
+            Assert.True(show.RemoveRecursive("n0"));
             show.SortNodes(ENodeSorting.BY_DISPLAYNAME, ESortOrder.Descending);
             Assert.Equal(new[] { "n10", "n2", "n1" }, show.SubNodes.Select(n => n.ID));
             Assert.Equal(new[] { 0, 1, 2 }, show.SubNodes.Select(n => n.Index));

@@ -257,10 +257,11 @@ namespace LumosLIB.GUI.Windows.ProjectExplorer
 				// ignored and false is returned.
 				if (!nodes.Contains(node))
 				{
-					nodes.Add(node);
-					// Auto-sort runs only when no valid position was given. The index is otherwise
-					// unused here: a new node always goes to the end unless this sort runs.
-					if (SortModeOnNodeAdd != ENodeSorting.NONE && (index < 0 || index > nodes.Count)) nodes.Sort(new NaturalSortComparer<IProjectExplorerNode>(ESortOrder.Ascending, true));
+					// A valid index inserts the node there; any other index appends it. Auto-sort
+					// runs only when no valid position was given.
+					if (index >= 0 && index <= nodes.Count) nodes.Insert(index, node);
+					else nodes.Add(node);
+					if (SortModeOnNodeAdd != ENodeSorting.NONE && (index < 0 || index >= nodes.Count)) nodes.Sort(new NaturalSortComparer<IProjectExplorerNode>(ESortOrder.Ascending, true));
 					AssignNodeEvents(node, true);
 					assignNodeIndexes();
 					changed = true;
