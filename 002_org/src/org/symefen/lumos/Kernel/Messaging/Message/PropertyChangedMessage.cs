@@ -27,9 +27,9 @@ namespace org.symefen.lumos.Kernel.Messaging.Message {
         public virtual string Name => name;
 
         /// <summary>
-        /// Recomputed on each read from the virtual Name, so an override of Name changes the
-        /// identifier.
+        /// Built from the property name itself, not the virtual Name, so a subclass that overrides
+        /// Name still keeps changes of different properties apart.
         /// </summary>
-        public override string UniqueID => FQN + "#" + Name;
+        public override string UniqueID => FQN + "#" + name;
     }
 }
