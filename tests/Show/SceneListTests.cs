@@ -72,6 +72,11 @@ namespace Kernel.Tests.Show
             Assert.Equal(15, single.Value);
             Assert.Equal(2, single.Rounds);
             Assert.Null(new ValueDeltaSupport().PercentValue);
+
+            // a chain whose last Target is left at 0 keeps the delta there instead of wrapping forever
+            var open = new ValueDeltaSupport { Child = new ValueDeltaSupport() };
+            Assert.True(System.Threading.Tasks.Task.Run(() => open.Update(5)).Wait(5000));
+            Assert.Equal(5, open.Child.Value);
         }
     }
 }

@@ -61,8 +61,9 @@ namespace org.symefen.lumos.Kernel.PropertyValue.Filter
             // Room left before this counter reaches Target.
             long remDelta = Target - Value;
             // The delta fits without reaching Target, so it is absorbed here and the child is not
-            // touched.
-            if (remDelta > delta)
+            // touched. The last node takes all of it when its Target is 0 or less, since such a
+            // Target never wraps (as in UpdateNoChild).
+            if (remDelta > delta || (Child == null && Target <= 0))
             {
                 _value += delta;
                 delta = 0;
