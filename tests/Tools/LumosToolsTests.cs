@@ -75,6 +75,24 @@ namespace Kernel.Tests.Tools
             Assert.Equal(255, LumosTools.RuleOfThree(6, 5, 5, 255, 0, LumosTools.ERuleOfThreeBehavior.TRIM));
         }
 
+        /// <summary>
+        /// Gives at most two bytes per Read, as a stream may.
+        /// </summary>
+        private class TrickleStream : System.IO.MemoryStream
+        {
+            public TrickleStream(byte[] data) : base(data) { }
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 2));
+        }
+
+        [Fact]
+        public void StreamToArrayReadsToTheEnd()
+        {
+            var s = new TrickleStream(new byte[] { 1, 2, 3, 4, 5 }) { Position = 1 };
+            Assert.Equal(new byte[] { 2, 3, 4, 5 }, LumosTools.ToArray(s));
+            s.Position = 0;
+            Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, s.ToArrayAsync().Result);
+        }
+
         [Fact]
         public void StretchingAnEmptyListFailsInsteadOfHanging()
         {

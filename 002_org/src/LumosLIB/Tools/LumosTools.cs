@@ -1988,10 +1988,11 @@ namespace LumosLIB.Tools
 					if (cnt <= 0) return new byte[0];
 
 					byte[] target = new byte[cnt];
-					// Returns the bytes from a single Read, which may fill less of target than
-					// cnt; the cast to int limits this path to 2 GiB.
-					if (sync) s.Read(target, 0, (int)cnt);
-					else await s.ReadAsync(target, 0, (int)cnt);
+					// A single Read may return fewer bytes than asked, so it reads until target is
+					// full or the stream ends; the cast to int limits this path to 2 GiB.
+					int done = 0, read;
+					while (done < cnt && (read = sync ? s.Read(target, done, (int)cnt - done) : await s.ReadAsync(target, done, (int)cnt - done)) > 0)
+						done += read;
 					return target;
 				}
 			}
