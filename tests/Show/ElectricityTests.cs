@@ -34,6 +34,19 @@ namespace Kernel.Tests.Show
             Assert.Equal("Main -> Stage", stage.ToExportString());
             Assert.Throws<ArgumentException>(() => new PowerSource("other").AddSubSource(stage));
 
+            // a deserialized source goes on averaging
+            PowerSource copy;
+            using (var ms = new System.IO.MemoryStream())
+            {
+                var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                formatter.Serialize(ms, stage);
+                ms.Position = 0;
+                copy = (PowerSource)formatter.Deserialize(ms);
+            }
+            copy["par2"] = 3;
+            copy.ResetAvgValues();
+            Assert.Equal(3, copy["par2"]);
+
             var meta = new ElectricalMetadata();
             var paras = meta.Parameters;
             Assert.Equal(new[] { ElectricalParameter.PARA_STATIC_WATTAGE, ElectricalParameter.PARA_DIMMER_WATTAGE }, paras.Select(p => p.Name));

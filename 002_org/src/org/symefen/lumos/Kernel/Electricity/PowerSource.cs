@@ -206,10 +206,9 @@ namespace org.symefen.lumos.Kernel.Electricity
     {
         private double currentValue = 0;
         /// <summary>
-        /// The buffer is not serialized, so after deserialization it is null and writing
-        /// CurrentValue throws.
+        /// Serialized with the sum and pointer, so a deserialized buffer goes on averaging.
         /// </summary>
-        [NonSerialized] private readonly double[] avgBuffer;
+        private readonly double[] avgBuffer;
         private double avgSum = 0;
         private int avgPointer = 0;
         private bool avgBufferFull = false;
