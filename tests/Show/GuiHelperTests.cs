@@ -221,6 +221,12 @@ namespace Kernel.Tests.Show
             Assert.Equal(font, fontBack);
             Assert.Equal(12f, fontBack.Size);
             Assert.True(fontBack.Bold);
+            // a new font shows and changes the default font
+            var newFont = new SerializableFont();
+            Assert.Equal(SystemFonts.DefaultFont.Size, newFont.Size);
+            newFont.Bold = true;
+            Assert.Equal(SystemFonts.DefaultFont.Name, newFont.Name);
+            Assert.True(newFont.Bold);
 
             var sf = new StringFormat();
             SerializableStringFormat format = sf;

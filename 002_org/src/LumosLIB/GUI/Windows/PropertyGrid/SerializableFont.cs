@@ -52,9 +52,9 @@ namespace LumosLIB.GUI.Windows.PropertyGrid
 
         Font getFont()
         {
-            // Throws if FontString cannot be parsed. What an empty string parses to is left to
-            // FontConverter.
-            return (Font)new FontConverter().ConvertFromInvariantString(FontString);
+            // Throws if FontString cannot be parsed. An empty string, which FontConverter turns into
+            // null, gives the default font.
+            return (Font)new FontConverter().ConvertFromInvariantString(FontString) ?? SystemFonts.DefaultFont;
         }
 
         /// <summary>
