@@ -53,6 +53,7 @@ namespace Kernel.Tests.Tools
         {
             Assert.True(typeof(FastBitmap).inherritsType<FastBitmap<Color>>());
             Assert.True(typeof(FastBitmap).implementsInterface<IDisposable>());
+            Assert.True(typeof(IList<int>).implementsInterface(typeof(IList<>)));
             Assert.True(typeof(Probe).hasEmptyPublicConstructor());
             var p = new Probe();
             Assert.Equal(1, p.SetMemberValue("PublicField", 5));

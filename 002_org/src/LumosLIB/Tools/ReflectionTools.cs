@@ -26,11 +26,11 @@ namespace LumosLIB.Tools
             if (checkType == interfaceType) return true;      // same type, obviously same type implements...
             if (interfaceType.IsAssignableFrom(checkType)) return true;
             // An open generic interface such as IList<> is matched against the generic definitions
-            // of the interfaces checkType implements, since IsAssignableFrom is false for open
-            // definitions.
+            // of checkType and the interfaces it implements, since IsAssignableFrom is false for
+            // open definitions.
             if (interfaceType.IsGenericTypeDefinition)
             {
-                IEnumerable<Type> implements = from c in checkType.GetInterfaces() where c.IsGenericType select c.GetGenericTypeDefinition();
+                IEnumerable<Type> implements = from c in checkType.GetInterfaces().Append(checkType) where c.IsGenericType select c.GetGenericTypeDefinition();
                 if (implements.Contains(interfaceType)) return true;
             }
 
