@@ -204,6 +204,55 @@ namespace Kernel.Tests.Input
             }
         }
 
+        /// <summary>
+        /// A fader layer that, the first time its ID is asked for, says so and then waits a little.
+        /// </summary>
+        private class SlowLayer : FaderLayer, IInputLayer
+        {
+            public readonly System.Threading.ManualResetEventSlim Asked = new System.Threading.ManualResetEventSlim();
+            public SlowLayer(string id) : base(id) { }
+
+            InputID IInputLayer.ID
+            {
+                get
+                {
+                    if (!Asked.IsSet)
+                    {
+                        Asked.Set();
+                        System.Threading.Thread.Sleep(500);
+                    }
+                    return ID;
+                }
+            }
+        }
+
+        [Fact]
+        public void ALayerAndAListenerRegisteredAtOnceWithPendingLinksBothFinish()
+        {
+            var gone = new FaderLayer("gone-layer");
+            var goneListener = new RecordingListener("gone-listener", EInputChannelType.RANGE);
+            var layer = new SlowLayer("slow-layer");
+            var listener = new RecordingListener("late-listener", EInputChannelType.RANGE);
+            try
+            {
+                LinkInOneRunThenDropTheLayer(gone, goneListener);
+                using (new KernelRun())
+                {
+                    // the layer is asked for its ID while the layer lock is held; meanwhile a listener registers
+                    var registerLayer = System.Threading.Tasks.Task.Run(() => Manager.registerInputLayer(layer));
+                    layer.Asked.Wait();
+                    var registerListener = System.Threading.Tasks.Task.Run(() => Manager.registerInputListener(listener));
+                    Assert.True(System.Threading.Tasks.Task.WaitAll(new[] { registerLayer, registerListener }, 10000));
+                    Manager.deregisterInputLayer(layer);
+                    Manager.deregisterInputListener(listener);
+                }
+            }
+            finally
+            {
+                Manager.deregisterInputListener(goneListener);
+            }
+        }
+
         [Fact]
         public void DmxInFromTheLoopbackPortReachesItsSourceAndALinkedListener()
         {

@@ -498,9 +498,11 @@ namespace org.symefen.lumos.Kernel.Input
                 else
                 {
                     registeredInputListeners[id] = listener;
-                    refreshPreloadedListeners();
                 }
             }
+            // Pending links are retried after the listener lock is released: the retry takes the
+            // layer lock first, as registering a layer does, so the two can't deadlock.
+            refreshPreloadedListeners();
         }
 
         public virtual void deregisterInputListener(IInputListener listener)
@@ -838,6 +840,8 @@ namespace org.symefen.lumos.Kernel.Input
         /// </summary>
         protected void saveToManagedTree(ManagedTreeItem item)
         {
+            // The pending links are locked first, in the same order as retrying them does.
+            lock (preloadedLinks)
             lock (registeredCallbacks)
             {
                 foreach (ChannelCallbackListBag list in registeredCallbacks.Values)
@@ -898,6 +902,7 @@ namespace org.symefen.lumos.Kernel.Input
         /// </summary>
         protected void refreshPreloadedListeners()
         {
+            lock (registeredInputLayers)
             lock (preloadedLinks)
             {
                 if (preloadedLinks.Count > 0)
