@@ -259,9 +259,10 @@ namespace LumosLIB.GUI.Windows.ProjectExplorer
 				{
 					// A valid index inserts the node there; any other index appends it. Auto-sort
 					// runs only when no valid position was given.
-					if (index >= 0 && index <= nodes.Count) nodes.Insert(index, node);
+					var validIndex = index >= 0 && index <= nodes.Count;
+					if (validIndex) nodes.Insert(index, node);
 					else nodes.Add(node);
-					if (SortModeOnNodeAdd != ENodeSorting.NONE && (index < 0 || index >= nodes.Count)) nodes.Sort(new NaturalSortComparer<IProjectExplorerNode>(ESortOrder.Ascending, true));
+					if (SortModeOnNodeAdd != ENodeSorting.NONE && !validIndex) nodes.Sort(new NaturalSortComparer<IProjectExplorerNode>(ESortOrder.Ascending, true));
 					AssignNodeEvents(node, true);
 					assignNodeIndexes();
 					changed = true;
